@@ -84,4 +84,6 @@ public class Achievement : MonoBehaviour  {
 		
 	}
 
+	virtual public void Main() { }
+
 }

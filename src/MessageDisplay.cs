@@ -242,6 +242,52 @@ public partial class MessageDisplay {
 		}
 	}
 	
+	/// <summary>
+	/// Fades toward maxAlpha while shown and to 0 once hidden, runs a timed message out, holds the
+	/// alpha down while a preference check fails, and passes the alpha to the text and plane.
+	/// </summary>
+	public virtual void  Update ()
+    {
+		if(show && timer > 0)
+        {
+			timer -= Time.deltaTime;
+			if(timer <= 0 && !persistent) fadeOut();
+		}
+		
+		if(show)
+        {
+			if(fadeAlpha < maxAlpha)
+            {
+				fadeAlpha += inSpeed * Time.deltaTime;
+				if(fadeAlpha > maxAlpha) fadeAlpha = maxAlpha;
+			}
+		}
+		else if(fadeAlpha > 0)
+        {
+			fadeAlpha -= outSpeed * Time.deltaTime;
+			if(fadeAlpha < 0) fadeAlpha = 0;
+		}
+		
+		if(checkPreference.check)
+        {
+			int stored = PreviewLabs.PlayerPrefs.GetInt(checkPreference.prefString);
+			bool holds = checkPreference.greaterThan ? stored > checkPreference.prefValue
+				: checkPreference.lessThan ? stored < checkPreference.prefValue
+				: stored == checkPreference.prefValue;
+			if(!holds && fadeAlpha > checkPreference.maxAlpha) fadeAlpha = checkPreference.maxAlpha;
+		}
+		
+		if(textObject != null) SetAlpha(textObject, fadeAlpha);
+		if(planeImage.bg && planeImage.planeInstance != null) SetAlpha(planeImage.planeInstance, fadeAlpha);
+	}
+	
+	private void  SetAlpha (GameObject target, float alpha)
+    {
+		Color c = target.renderer.material.color;
+		c.a = alpha;
+		target.renderer.material.color = c;
+	}
+	
 	public virtual void  fadeIn ()
     {
 		show = true;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Keeps a body from ever moving upward by zeroing its vertical velocity each physics step.
 /// </summary>
-public class NoUpward : MonoBehaviour
+public partial class NoUpward : MonoBehaviour
 {
 	void FixedUpdate ()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class NoUpward : MonoBehaviour
+public partial class NoUpward : MonoBehaviour
 {
 	public virtual void Update()
 	{
