@@ -287,6 +287,7 @@ public class GameManager : MonoBehaviour {
 				// not build new ones.
 				if(previousAmmoBar == null){
 					gun.MakeAmmoBar();
+					gun.MakeTurrets();
 					previousAmmoBar = gun.GetAmmoBar();
 					previousTurrets = gun.GetTurrets();
 				}
@@ -530,7 +531,7 @@ public class GameManager : MonoBehaviour {
 			int bulletsPenalty = 0;
 			int extraBulletsPenalty = 0;
 
-			int bulletsUsed = UnityEngine.PlayerPrefs.GetInt("BulletsFired");
+			int bulletsUsed = PreviewLabs.PlayerPrefs.GetInt("BulletsFired");
 
 			// Base payout is the run time rounded to whole seconds, then truncated to a multiple
 			// of ten: 127.6 s rounds to 128 and pays 120.

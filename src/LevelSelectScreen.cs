@@ -109,7 +109,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		
 		ActiveWorlds = new UnityScript.Lang.Array();
 		for(int i = 0; i < Worlds.Length; i++) {
-			if (PlayerPrefs.GetInt("ThemeUnlocked" + Worlds[i].themeIndex) != 0) {
+			if (PlayerPrefs.GetInt("ThemeUnlocked" + ((themeSystem.Themes[Worlds[i].themeIndex] as GameObject).GetComponent("ThemeScript") as ThemeScript).theme.Name) != 0) {
 				ActiveWorlds.Add(Worlds[i]);
 			}
 		}

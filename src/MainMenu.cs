@@ -543,8 +543,10 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 						}
 
 						// go to the shop when clicked
-						if(DrawButton(returnShop, (returnShop.width / 2.2f), 15, 0.6f, true, false))
+						if(DrawButton(returnShop, (returnShop.width / 2.2f), 15, 0.6f, true, false)){
 							FlurryBinding.logEvent("Shop", false);
+							shopUI.ToggleMenu();
+						}
 					}
 				}
 				else{

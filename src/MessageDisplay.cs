@@ -210,7 +210,7 @@ public partial class MessageDisplay {
 				float x1 = button.buttonRect.x - button.buttonRect.width * 0.5f;
 				float x2 = button.buttonRect.x + button.buttonRect.width * 0.5f;
 				float y1 = (button.buttonRect.y - button.buttonRect.height * 0.5f) * maxZoom;
-				float y2 = (button.buttonRect.y + button.buttonRect.width * 0.5f) * maxZoom;
+				float y2 = (button.buttonRect.y + button.buttonRect.height * 0.5f) * maxZoom;
 				
 				if(pos.x > x1 && pos.x < x2
 				&& pos.y > y1 && pos.y < y2
@@ -291,7 +291,7 @@ public partial class MessageDisplay {
 	public virtual void  fadeIn ()
     {
 		show = true;
-		// Resets timer to duration; DrawForSeconds sets timer too, but fadeIn then overwrites it.
+		// Resets timer to duration; DrawForSeconds sets its own seconds after this.
 		timer = duration;
 		PreviewLabs.PlayerPrefs.SetFloat("TutorialScale", tutorialScale);
 	}
@@ -303,8 +303,8 @@ public partial class MessageDisplay {
 	
 	public virtual void  DrawForSeconds (float seconds)
     {
-		timer = seconds;
 		fadeIn();
+		timer = seconds;
 	}
 	
 	public virtual void  SetTexture (Texture2D _image)

@@ -82,9 +82,8 @@ public class SecondaryFire : MonoBehaviour
 		}
 		for(int i = 0; i < arrayLength; i++)
 		{
-			// The modulo uses length minus 1, so the last slot is never handed out and earlier
-			// slots may be checked twice.
-			int seek = (i + lastSeek) % (arrayLength - 1);
+			// Starts after the last slot handed out and wraps round the whole pool.
+			int seek = (i + lastSeek) % arrayLength;
 			if(Bullets[seek].rigidbody.IsSleeping())
 			{
 				Bullets[seek].rigidbody.WakeUp();

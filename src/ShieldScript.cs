@@ -74,6 +74,8 @@ public class ShieldScript : MonoBehaviour
 		// Layers at index shieldsActive and above shrink away in Update; nothing here stops the
 		// count going below zero.
 		shieldsActive--;
+		if(levelSystem)
+			levelSystem.ShieldHit();
 	}
 	
 	public void Activate()

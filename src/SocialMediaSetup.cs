@@ -64,6 +64,9 @@ public class SocialMediaSetup : MonoBehaviour
     public virtual void Setup()
     {   
         networkCondition = Application.internetReachability;
+        wasSetup = true;
+        StartCoroutine(CheckNetwork());
+        StartCoroutine(CheckSocialMedia());
 
         if (openfeint_enabled)
         {
@@ -110,9 +113,12 @@ public class SocialMediaSetup : MonoBehaviour
                     PlayerPrefs.SetInt("Tweeted", 0);
                     PlayerPrefs.SetInt("Facebooked", 0);
                     
-                    // Coming back online runs Setup once if it has not run yet.
+                    // Coming back online runs Setup once if it has not run yet, else restarts the
+                    // share check, which ended when the network dropped.
                     if(!wasSetup)
                         Setup();
+                    else
+                        StartCoroutine(CheckSocialMedia());
                 }
             }
 

@@ -98,25 +98,24 @@ public class SpawnObject
         for (int i = 0; i < n; i++)
         {
             int pos = (i + lastSeek) % n;
-            // The scan indexes by i, not pos, so it always starts at slot 0 and lastSeek does not
-            // change which slot is picked.
-            if (Objects[i] == null) continue;
-            if (Objects[i].activeSelf == false)
+            // The scan starts after the slot handed out last, so the pool is used round-robin.
+            if (Objects[pos] == null) continue;
+            if (Objects[pos].activeSelf == false)
             {
                 // Hinge joints left from an earlier life are removed so a reused instance starts
                 // free.
-                if (Objects[i].GetComponent("HingeJoint"))
+                if (Objects[pos].GetComponent("HingeJoint"))
                 {
-                    HingeJoint[] axX = Objects[i].GetComponents<HingeJoint>() as HingeJoint[];
+                    HingeJoint[] axX = Objects[pos].GetComponents<HingeJoint>() as HingeJoint[];
                     foreach (HingeJoint xX in axX)
                         Object.Destroy(xX);
                 }
-                Objects[i].SetActive(true);
+                Objects[pos].SetActive(true);
                 lastSeek = pos + 1;
                 // The shared material of the template is put back, which undoes colour changes
                 // made on the last use.
-                Objects[i].renderer.material = spawn.@object.renderer.sharedMaterial;
-                return Objects[i];
+                Objects[pos].renderer.material = spawn.@object.renderer.sharedMaterial;
+                return Objects[pos];
             }
         }
         return null;

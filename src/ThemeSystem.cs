@@ -69,9 +69,10 @@ public class ThemeSystem : MonoBehaviour {
 				Themes.Sort((a, b) => CompareThemes(a as GameObject, b as GameObject));
 
 				// Hidden themes must sort to the end, since only the first Themes.length -
-				// numHidden entries get slides. numHidden is counted inside the sort comparer,
-				// once per comparison where a is hidden, so the count depends on how many
-				// comparisons the sort makes.
+				// numHidden entries get slides; each hidden theme is counted once.
+				foreach (GameObject t in Themes)
+					if ((t.GetComponent("ThemeScript") as ThemeScript).theme.Hide)
+						numHidden++;
 				slides = new ThemeSlide[Themes.length - numHidden];
 						
 					for (int i=0; i<Themes.length-numHidden; i++){
@@ -123,8 +124,6 @@ public class ThemeSystem : MonoBehaviour {
 								return 0;
                             }
 							
-							if (scriptA.theme.Hide)
-								numHidden++;
 							return scriptA.theme.placement.CompareTo(scriptB.theme.placement);
 			
 		}

@@ -581,7 +581,7 @@ public class ThemeUI : MonoBehaviour {
 		}
 		
 		//animation frost
-		if(PreviewLabs.PlayerPrefs.GetInt("ThemeUnlocked" + selectedSlideIndex) == 1) {
+		if(PreviewLabs.PlayerPrefs.GetInt("ThemeUnlocked" + slides[selectedSlideIndex].themeName) == 1) {
 			if(frostAlpha < 1) {
 				frostAlpha += Time.deltaTime / ChangeSpeed;
 				if(frostAlpha > 1) frostAlpha = 1;

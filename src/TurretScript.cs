@@ -62,6 +62,7 @@ public class TurretScript : MonoBehaviour {
 	
 	public virtual void OnCollisionEnter(Collision collisionInfo) {
 		
+		kill = false;
         foreach(ContactPoint contact in collisionInfo.contacts)
         {
 			// Contacts below the turret's centre are ignored; only a hit at or above it counts.
@@ -69,8 +70,7 @@ public class TurretScript : MonoBehaviour {
             kill = true;
         }
 		
-		// kill is never reset, so after one upper contact every later collision counts while
-		// canFire is true.
+		// Only a contact at or above the centre in this collision fells a firing turret.
 		if(kill && canFire) 
 		{
 			wasHit = true; 
