@@ -140,7 +140,7 @@ public static class GameScene
 		levels.levelLabel = Tex("levelLabel", 200, 60);
 		levels.completeLabel = Tex("completeLabel", 200, 60);
 		levels.failedLabel = Tex("failedLabel", 200, 60);
-		levels.numbers = new[] { Tex("number1", 40, 60), Tex("number2", 40, 60) };
+		levels.numbers = new[] { Tex("number1", 40, 60), Tex("number2", 40, 60), Tex("number3", 40, 60) };
 		levels.ButtonPadding = 1.2f;
 		levels.skin = Skins();
 		levels.Worlds = new[] { World("World0", 0, ball), World("World1", 1, ball) };
@@ -266,7 +266,7 @@ public static class GameScene
 		game.TimerFont = Text("TimerFont");
 		game.PointsFont = Text("PointsFont");
 		game.loadingSpawnSystem = game.defaultSpawnSystem = loadingSpawner;
-		game.scoreMessage = Message("", 0, 40);
+		game.scoreMessage = Message("score", 0, 40);
 		game.pointsMessages = new[] { Message("0", 0, 10), Message("balls", 40, 10) };
 		game.powerupMinTime = 5;
 		game.powerupRandTime = 5;
@@ -367,10 +367,10 @@ public static class GameScene
 		return script.gameObject;
 	}
 
-	/// <summary>A world of two levels whose spawn sequences end, so a level can be completed.</summary>
+	/// <summary>A world of three levels whose spawn sequences end, so a level can be completed.</summary>
 	static World World(string name, int themeIndex, GameObject ball)
 	{
-		var levels = new GameObject[2];
+		var levels = new GameObject[3];
 		for (int i = 0; i < levels.Length; i++)
 		{
 			var system = SpawnSystem(name + "Level" + i, new Vector3(0, -100, 0), Spawn(ball, "Ball", 1, 3));

@@ -214,8 +214,8 @@ public class GameManager : MonoBehaviour {
 		GameObject background = Instantiate(Background,new Vector3(0.0f,0.0f,500.0f),Quaternion.identity) as GameObject;
 		
 		GameObject foreground = Instantiate(Foreground,new Vector3(0.0f,0.0f,-5.0f),Quaternion.identity) as GameObject;
+		// The foreground stays active, so the power-ups can find it by name.
 		foreground.name = "Foreground";
-		foreground.active = false;
 
 		//Instantiate FPS Text, showable on debug clicking thrice
 		GameObject tFPSText = (GameObject)Instantiate(TimerFont,

@@ -83,6 +83,10 @@ public class LevelSelectScreen : MonoBehaviour {
 			skinIndex = 1;
 		else
 			skinIndex = 2;
+		
+		// Level mode builds its world carousel once the scene starts.
+		if(PlayerPrefs.GetInt("Level") == 1)
+			Setup();
 	}
 
 	public void SetColor(Color _color) {

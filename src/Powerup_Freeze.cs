@@ -89,7 +89,6 @@ public class Powerup_Freeze : Powerup_Base
 				Color color = fg.renderer.material.color;
 				color.a = 0;
 				fg.renderer.material.color = color;
-				fg.active = false;
 				finished = true;
 			}
 			else if( freezeTimer > freezeDuration-0.5f )
