@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal static bool building;
 		static string pendingScene;
 		static AsyncOperation pendingLoad;
+		static int pendingFrame;
 		static float fixedAccumulator;
 		static readonly List<Routine> routines = new List<Routine>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -203,7 +204,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RequestLoad(string name, AsyncOperation op) { pendingScene = name; pendingLoad = op; }
+		/// <summary>A load happens at the end of the frame; an asynchronous one a frame later.</summary>
+		internal static void RequestLoad(string name, AsyncOperation op, bool async)
+		{
+			pendingScene = name;
+			pendingLoad = op;
+			pendingFrame = Time.frameCount + (async ? 1 : 0);
+		}
 
 		internal static void LoadScene(string name)
 		{
@@ -250,7 +257,7 @@ namespace UnityEngine
 				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUILayout.cursorY = 0; Send(m, "OnGUI"); }
 			foreach (var o in destroyQueue.ToList()) DestroyNow(o);
 			destroyQueue.Clear();
-			if (pendingScene != null)
+			if (pendingScene != null && Time.frameCount >= pendingFrame)
 			{
 				var (name, op) = (pendingScene, pendingLoad);
 				pendingScene = null;

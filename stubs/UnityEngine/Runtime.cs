@@ -98,8 +98,8 @@ namespace UnityEngine
 		public static string persistentDataPath = System.IO.Path.GetTempPath();
 		public static readonly List<string> openedUrls = new List<string>();
 		public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL " + url); }
-		public static void LoadLevel(string name) => Engine.RequestLoad(name, new AsyncOperation());
-		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Engine.RequestLoad(name, op); return op; }
+		public static void LoadLevel(string name) => Engine.RequestLoad(name, new AsyncOperation(), false);
+		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Engine.RequestLoad(name, op, true); return op; }
 		public static float GetStreamProgressForLevel(string name) => Engine.scenes.ContainsKey(name) ? 1 : 0;
 	}
 
