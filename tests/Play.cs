@@ -22,6 +22,7 @@ static class Play
 		{
 			// A player who launched before: the first launch's settings, the tutorial done.
 			Prefs.SetInt("Launches", 1);
+			Prefs.SetInt("AmazonBonus", 1);
 			Prefs.SetFloat("Volume", 0.5f);
 			Prefs.SetFloat("SensitivityMax", 5);
 			Prefs.SetFloat("TiltSensitivity", 0.2f);
