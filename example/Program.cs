@@ -42,6 +42,7 @@ public static class Program
 			case "click": Host.Click(Number(words[1]), Number(words[2])); Host.Frame(); break;
 			case "touch": Host.Touch(Number(words[1]), Number(words[2])); break;
 			case "release": Host.Release(); break;
+			case "pad": Host.PadTouch(Number(words[1]), Number(words[2])); break;
 			case "hold": Host.Hold(words[1]); break;
 			case "let": Host.Let(words[1]); break;
 			case "key": Host.Key(Enum.Parse<KeyCode>(words[1], true)); Host.Frame(); break;

@@ -46,6 +46,19 @@ static class Play
 		Host.Frame();
 	}
 
+	/// <summary>A round with the spawns held back and the cannon risen: its GunScript.</summary>
+	public static GunScript Round(int tiltMode = 1)
+	{
+		Start(returning: true);
+		Prefs.SetInt("TiltMode", tiltMode);
+		StartRound();
+		Manager<GameManager>().GetSpawner().PauseSpawns(1000);
+		Host.Frames(90);
+		return GameObject.Find("Gun").GetComponent<GunScript>();
+	}
+
+	public static GameObject[] Awake(string name) => Host.Objects.Where(o => o.name == name && !o.rigidbody.IsSleeping()).ToArray();
+
 	/// <summary>Drops a ball of the running spawner straight onto the cannon.</summary>
 	public static GameObject DropBallOnCannon()
 	{

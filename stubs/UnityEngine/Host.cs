@@ -27,7 +27,7 @@ namespace UnityEngine
 			Engine.Reset();
 			Log.Clear(); Errors.Clear();
 			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.time = 0; Time.frameCount = 0; Time.realtimeSinceStartup = 0;
-			Input.touches = new Touch[0]; Input.held.Clear(); Input.down.Clear(); Input.keysDown.Clear();
+			Release(); Input.held.Clear(); Input.down.Clear(); Input.keysDown.Clear();
 			Input.acceleration = Vector3.zero; Input.mousePosition = Vector3.zero; Input.mouseHeld = false;
 			GUI.click = null; GUI.draws.Clear();
 			Physics.Reset();
@@ -53,7 +53,9 @@ namespace UnityEngine
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
 		public static void Touch(float x, float y) => Input.touches = new[] { new Touch { position = new Vector2(x, y) } };
-		public static void Release() => Input.touches = new Touch[0];
+		public static void Release() { Input.touches = new Touch[0]; AndroidInput.secondary = new Touch[0]; }
+		/// <summary>A touch on the secondary pad (1000 wide), held until Release.</summary>
+		public static void PadTouch(float x, float y) => AndroidInput.secondary = new[] { new Touch { position = new Vector2(x, y) } };
 		public static void Hold(string button) { if (Input.held.Add(button)) Input.down.Add(button); }
 		public static void Let(string button) => Input.held.Remove(button);
 		public static void Key(KeyCode key) => Input.keysDown.Add(key);

@@ -49,13 +49,14 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
 	}
 
-	/// <summary>The secondary touch pad of some devices; this host has none.</summary>
+	/// <summary>The secondary touch pad of some devices, touched by the host.</summary>
 	public static class AndroidInput
 	{
-		public static bool secondaryTouchEnabled => false;
-		public static int touchCountSecondary => 0;
-		public static int secondaryTouchWidth => 0;
-		public static Touch GetSecondaryTouch(int index) => new Touch();
+		internal static Touch[] secondary = new Touch[0];
+		public static bool secondaryTouchEnabled => secondary.Length > 0;
+		public static int touchCountSecondary => secondary.Length;
+		public static int secondaryTouchWidth => 1000;
+		public static Touch GetSecondaryTouch(int index) => secondary[index];
 	}
 
 	public class YieldInstruction { }
