@@ -284,7 +284,7 @@ public static class GameScene
 
 	static SpawnObject Spawn(GameObject prefab, string name, float priority, int pool) => new SpawnObject
 	{
-		spawn = new SpawnSettings { @object = prefab, Name = name, SpawnPriority = priority, preallocate = pool, ChangeTime = 4, ScaleXOffset = 0.3f, ScaleYOffset = 0.3f, ScaleModifier = 0.5f },
+		spawn = new SpawnSettings { @object = prefab, Name = name, SpawnPriority = priority, preallocate = pool, ChangeTime = 4, ScaleXOffset = 0.3f, ScaleYOffset = 0.3f, ScaleModifier = 0.5f, YScatter = 1 },
 	};
 
 	static GameObject SpawnSystem(string name, Vector3 gravity, params SpawnObject[] objects)
@@ -330,7 +330,8 @@ public static class GameScene
 			Spawn(slab, "Slab", 2, 2), Spawn(streak, "Streak", 2, 2), Spawn(vortex, "Vortex", 1, 1), Spawn(riser, "Riser", 2, 2),
 		};
 		objects[0].effect = wind.gameObject;
-		objects[0].formation = new FormationSettings { Rows = 2, Columns = 3 };
+		objects[0].spawn.Formation = true;
+		objects[0].formation = new FormationSettings { Rows = 1, Columns = 3 };
 		objects[0].spawn.partners = new[] { 1 };
 		objects[0].physics = new PhysicsSettings { NonUpward = true, minAngularVelocity = 1, MovementBias = new Vector2(0.5f, 0) };
 		objects[1].spawn.postSpawn = new PostSpawn { @object = 0, chance = 0.5f };
