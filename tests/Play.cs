@@ -70,6 +70,13 @@ static class Play
 		return ball;
 	}
 
+	/// <summary>Runs frames until the condition holds, at most the given number.</summary>
+	public static bool Until(Func<bool> condition, int frames = 600)
+	{
+		for (int i = 0; i < frames && !condition(); i++) Host.Frame();
+		return condition();
+	}
+
 	public static bool Drawn(string content) => Host.Draws.Any(d => d.content == content && d.alpha > 0);
 	public static bool Called(string prefix) => ServiceLog.Calls.Any(c => c.StartsWith(prefix));
 	public static TextMesh Text(string text) => Host.Objects.Select(o => o.GetComponent<TextMesh>()).FirstOrDefault(t => t != null && t.text == text);

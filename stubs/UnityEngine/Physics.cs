@@ -42,7 +42,7 @@ namespace UnityEngine
 			Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Distance(c.transform.position, position) <= radius + c.radius).ToArray();
 
 		static IEnumerable<Collider> Colliders() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider>()).Where(c => c.enabled);
-		static float Distance(Vector3 a, Vector3 b) => new Vector2(a.x - b.x, a.y - b.y).magnitude;
+		static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
 		internal static void Reset() { ignored.Clear(); touching.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
@@ -88,7 +88,7 @@ namespace UnityEngine
 		static Collision Contact(Collider self, Collider other)
 		{
 			Vector3 from = self.transform.position, to = other.transform.position;
-			var dir = new Vector3(to.x - from.x, to.y - from.y, 0).normalized;
+			var dir = (to - from).normalized;
 			Vector3 selfVelocity = self.rigidbody ? self.rigidbody.velocity : Vector3.zero, otherVelocity = other.rigidbody ? other.rigidbody.velocity : Vector3.zero;
 			return new Collision
 			{
