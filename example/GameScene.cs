@@ -92,6 +92,9 @@ public static class GameScene
 		var launch = manager.AddComponent<Launch>();
 		launch.trialVersion = true;
 		launch.LevelMode = levelMode;
+		// Themes move on as their lifetime runs out; without it the theme system keeps fading back
+		// to the starting theme, resetting the spawner each time.
+		launch.ProgressionMode = true;
 		manager.AddComponent<AudioSource>();
 
 		var loadingSpawner = SpawnSystem("LoadingSpawner", new Vector3(0, -60, 0), Spawn(ball, "Ball", 10, 3));

@@ -34,7 +34,7 @@ static class Play
 
 	public static T Manager<T>() where T : Component => GameObject.Find("GameManager").GetComponent<T>();
 
-	public static void Click(float x, float y) { Host.Click(x, y); Host.Frame(); }
+	public static void Click(float x, float y) { Host.Click(x, y); Host.Frames(2); }
 
 	/// <summary>From the main menu: Play, then a tap on the carousel's centre slide.</summary>
 	public static void StartRound()
@@ -46,14 +46,16 @@ static class Play
 		Host.Frame();
 	}
 
-	/// <summary>A round with the spawns held back and the cannon risen: its GunScript.</summary>
+	/// <summary>A round with the field cleared, the spawns held back and the cannon risen: its GunScript.</summary>
 	public static GunScript Round(int tiltMode = 1)
 	{
 		Start(returning: true);
 		Prefs.SetInt("TiltMode", tiltMode);
 		StartRound();
+		Host.Frames(60);
 		Manager<GameManager>().GetSpawner().PauseSpawns(1000);
-		Host.Frames(90);
+		Manager<GameManager>().GetSpawner().Shutdown();
+		Host.Frames(30);
 		return GameObject.Find("Gun").GetComponent<GunScript>();
 	}
 

@@ -251,10 +251,9 @@ namespace UnityEngine
 			Time.time += dt;
 			CallAll("Update");
 			RunCoroutines();
-			GUI.draws.Clear();
-			GUI.color = Color.white;
+			GUI.BeginFrame();
 			foreach (var m in LiveScripts().ToList())
-				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUILayout.cursorY = 0; Send(m, "OnGUI"); }
+				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUI.BeginScript(); Send(m, "OnGUI"); }
 			foreach (var o in destroyQueue.ToList()) DestroyNow(o);
 			destroyQueue.Clear();
 			if (pendingScene != null && Time.frameCount >= pendingFrame)

@@ -29,7 +29,7 @@ namespace UnityEngine
 			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.time = 0; Time.frameCount = 0; Time.realtimeSinceStartup = 0;
 			Release(); Input.held.Clear(); Input.down.Clear(); Input.keysDown.Clear();
 			Input.acceleration = Vector3.zero; Input.mousePosition = Vector3.zero; Input.mouseHeld = false;
-			GUI.click = null; GUI.draws.Clear();
+			GUI.click = null; GUI.pressed = -1; GUI.draws.Clear();
 			Physics.Reset();
 			PlayerPrefs.ints.Clear();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -47,8 +47,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Engine.Frame();
-			Input.down.Clear(); Input.keysDown.Clear();
-			GUI.click = null; Input.mouseHeld = false;
+			GUI.EndFrame();
+			Input.down.Clear(); Input.keysDown.Clear(); Input.mouseHeld = false;
 		}
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
@@ -59,7 +59,8 @@ namespace UnityEngine
 		public static void Hold(string button) { if (Input.held.Add(button)) Input.down.Add(button); }
 		public static void Let(string button) => Input.held.Remove(button);
 		public static void Key(KeyCode key) => Input.keysDown.Add(key);
-		/// <summary>A tap at a GUI point (y down) for the next frame; the mouse is down there too.</summary>
+		/// <summary>A tap at a GUI point (y down): the mouse is down there in the next frame, and the
+		/// topmost button drawn under it fires in the frame after.</summary>
 		public static void Click(float x, float y)
 		{
 			GUI.click = new Vector2(x, y);
