@@ -390,10 +390,18 @@ public static class GameScene
 		return new World { themeIndex = themeIndex, PreloadedLevels = levels, buttonYStart = 200, titleBanner = Tex(name + "Banner", 300, 60) };
 	}
 
-	static MessageDisplay[] TutorialSteps(string control) => new[]
+	/// <summary>Shoot the held ball, a message that moves on by itself, then the survival part.</summary>
+	static MessageDisplay[] TutorialSteps(string control)
 	{
-		Message(control + ": shoot the ball", 0, 60), Message("Well done, now heavy fire", 0, 60), Message("Now survive!", 0, 60),
-	};
+		var shoot = Message(control + ": shoot the ball", 0, 60);
+		shoot.blockCannon = 2;
+		var done = Message("Well done!", 0, 60);
+		done.auto = true;
+		done.duration = 2;
+		var survive = Message("Now survive!", 0, 60, Tex("survive", 200, 60));
+		survive.launchSurvival = true;
+		return new[] { shoot, done, survive };
+	}
 
 	static GameObject CountAchievement()
 	{

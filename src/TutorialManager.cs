@@ -178,9 +178,9 @@ public class TutorialManager : MonoBehaviour
 				
 				PlayerPrefs.SetInt("TutorialOn",0);
 			}
-			// ContinueTutorial is cleared before Setup so a pending continue can't fire on the
-			// fresh run.
+			// Both requests are cleared before Setup so neither fires again on the fresh run.
 			if(PlayerPrefs.GetInt("RestartTutorial") == 1){
+				PlayerPrefs.SetInt("RestartTutorial", 0);
 				PlayerPrefs.SetInt("ContinueTutorial", 0);
 				Setup();
 			}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using Xunit;
+using Prefs = PreviewLabs.PlayerPrefs;
+
+public class TutorialTests
+{
+	/// <summary>A first launch: the forced tutorial, with touch controls chosen.</summary>
+	static TutorialManager ForcedTutorial()
+	{
+		Play.Start();
+		Assert.Equal(1, Prefs.GetInt("TutorialOn"));
+		Assert.Equal("tutorial", Prefs.GetString("CurrentTheme"));
+		Assert.Equal(2, Prefs.GetInt("TiltMode"));
+		Host.Frames(40);
+		Play.Click(640, 320);
+		Play.Click(480, 480);
+		var tutorial = Play.Manager<TutorialManager>();
+		Assert.True(Play.Until(() => tutorial.currMessage.text != "Tilt is recommended", 5));
+		return tutorial;
+	}
+
+	static GameObject HeldBall()
+	{
+		var ball = GameObject.Find("TutorialBall") ?? Play.Manager<GameManager>().GetSpawner().objects[0].SpawnAnObject();
+		ball.transform.position = new Vector3(0, -350, 10);
+		ball.rigidbody.useGravity = false;
+		ball.rigidbody.velocity = Vector3.zero;
+		return ball;
+	}
+
+	[Fact]
+	public void TheTutorialStepsOnAsTheBallIsHitThenSurvivesAndReturnsToThePreviousTheme()
+	{
+		var tutorial = ForcedTutorial();
+		Assert.True(tutorial.tiltTouchChosen);
+		Assert.Equal(0, Prefs.GetInt("ForceTutorial"));
+		Assert.Equal("Touch: shoot the ball", tutorial.currMessage.text);
+		Assert.True(Play.Until(() => Prefs.GetInt("BlockCannon") == 2, 5));
+		HeldBall();
+		Host.Touch(480, 600);
+		Host.Hold("Fire");
+		Assert.True(Play.Until(() => tutorial.currMessage.text == "Well done!", 200));
+		Host.Let("Fire");
+		Assert.True(Play.Until(() => tutorial.currMessage.launchSurvival, 200));
+		Host.Frames(2);
+		Assert.Equal("ClassicSpawner", Play.Manager<GameManager>().currentSpawnSystem.name);
+		Assert.Equal(0, Prefs.GetInt("HideClock"));
+		Assert.Equal(0, Prefs.GetInt("BlockCannon"));
+		Play.Manager<GameManager>().GetSpawner().PauseSpawns(1000);
+		tutorial.survivalTimer = 34.9f;
+		Host.Frames(10);
+		Assert.Equal(0, Prefs.GetInt("TutorialOn"));
+		Assert.Equal("etherVision", Prefs.GetString("CurrentTheme"));
+	}
+
+	[Fact]
+	public void AFailedTutorialOffersContinueRestartAndExit()
+	{
+		var tutorial = ForcedTutorial();
+		Play.DropBallOnCannon();
+		Assert.True(Play.Until(() => tutorial.failMessages[1].fadeAlpha >= 0.7f, 120));
+		Assert.Equal(1, Prefs.GetInt("HasFailed"));
+		Prefs.SetInt("Tutorial", 3);
+		Play.Click(280, 320);
+		Host.Frame();
+		Assert.Equal(1, Prefs.GetInt("Tutorial"));
+		Assert.True(Play.Manager<GameManager>().IsPlaying());
+		Play.Manager<GameManager>().SetGameOver();
+		Assert.True(Play.Until(() => tutorial.failMessages[3].fadeAlpha >= 0.7f, 120));
+		Play.Click(680, 320);
+		Host.Frame();
+		Assert.Equal(1, Prefs.GetInt("TutorialSelect"));
+		Assert.Equal(0, Prefs.GetInt("Tutorial"));
+		Play.Manager<GameManager>().SetGameOver();
+		Assert.True(Play.Until(() => tutorial.failMessages[2].fadeAlpha >= 0.7f, 120));
+		Play.Click(480, 320);
+		Host.Frame();
+		Assert.Equal(0, Prefs.GetInt("TutorialOn"));
+		Assert.False(Play.Manager<GameManager>().IsGameOver());
+	}
+
+	[Fact]
+	public void ATimedMessageShowsForTheSecondsAskedThenFades()
+	{
+		Play.Start(returning: true);
+		var message = Play.Manager<TutorialManager>().tiltMessages[2];
+		message.DrawForSeconds(1);
+		for (int i = 0; i < 20; i++) { Host.Frame(); message.Update(); }
+		Assert.True(message.IsShowing());
+		for (int i = 0; i < 75; i++) { Host.Frame(); message.Update(); }
+		Assert.False(message.IsShowing());
+	}
+}
