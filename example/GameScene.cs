@@ -227,7 +227,7 @@ public static class GameScene
 		var achievements = manager.AddComponent<AchievementManager>();
 		var acs = achievements.achievementSystem = new AchievementSystem();
 		acs.textInstance = text;
-		acs.achievementText = Message("", 100, 140);
+		acs.achievementText = Message("Achievement", 100, 140);
 		acs.achievementIcon = Message("", 60, 140, Tex("achievementIcon", 32, 32));
 		acs.achievementBack = Message("", 100, 140, Tex("achievementBack", 300, 40));
 		acs.globalAchievements = new[] { CountAchievement(), TimeAchievement() };
@@ -418,6 +418,7 @@ public static class GameScene
 	{
 		var a = Make("TenSeconds", true).AddComponent<TimeAchievement>();
 		a.TimeToWin = 10;
+		a.percent = 100;
 		a.openFeintID = 1002;
 		a.displayItem = new DisplayItem { text = "Survived ten seconds", image = Tex("timeIcon", 32, 32) };
 		return a.gameObject;
