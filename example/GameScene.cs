@@ -490,13 +490,13 @@ public static class GameScene
 	static void BuildExtras()
 	{
 		Camera();
+		var retry = new GameObject("Retry").AddComponent<RetryButton>();
+		retry.ButtonTexture = Tex("retryButton", 150, 60);
 		var toggle = new GameObject("TiltToggle");
 		toggle.AddComponent<GUIText>();
 		var tilt = toggle.AddComponent<ToggleTiltScript>();
 		tilt.TiltTextures = new[] { Tex("touchIcon", 100, 50), Tex("tiltIcon", 100, 50) };
 		tilt.PlayTexture = Tex("playButton", 100, 50);
-		var retry = new GameObject("Retry").AddComponent<RetryButton>();
-		retry.ButtonTexture = Tex("retryButton", 150, 60);
 		var watermark = new GameObject("Watermark").AddComponent<Watermark>();
 		watermark.font = Text("WatermarkFont");
 		watermark.watermark = Message("TRIAL VERSION", 0, -120);
