@@ -172,10 +172,9 @@ public class ShieldAndTurretTests
 		script.canFire = false;
 		ball.rigidbody.velocity = new Vector3(0, -400, 0);
 		Host.Frames(30);
-		ball.transform.position = turret.transform.position + new Vector3(0, -300, 0);
-		ball.rigidbody.velocity = new Vector3(0, 400, 0);
-		Host.Frames(2);
 		script.canFire = true;
+		ball.transform.position = turret.transform.position + new Vector3(0, -100, 0);
+		ball.rigidbody.velocity = new Vector3(0, 400, 0);
 		Host.Frames(20);
 		Assert.False(script.wasHit);
 		ball.transform.position = turret.transform.position + new Vector3(0, 200, 0);
