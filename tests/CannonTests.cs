@@ -118,6 +118,7 @@ public class CannonTests
 		var gun = Play.Round();
 		Prefs.SetInt("TutorialOn", 1);
 		gun.Activate();
+		Prefs.SetInt("TutorialOn", 0);
 		Prefs.SetInt("BlockCannon", mode);
 		Host.Hold("Fire");
 		Host.Frames(2);

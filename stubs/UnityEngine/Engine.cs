@@ -143,11 +143,16 @@ namespace UnityEngine
 			if (!o) return;
 			if (o is GameObject go)
 			{
-				foreach (var t in go.transform.Descendants().Reverse().ToList())
+				// Every script of the tree hears OnDisable, then OnDestroy, before anything is gone.
+				var tree = go.transform.Descendants().Reverse().Select(t => t.gameObject).ToList();
+				var scripts = tree.SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(m => m.awoken).ToList();
+				foreach (var m in scripts) if (m.enabled && m.gameObject.activeInHierarchy) Send(m, "OnDisable");
+				foreach (var m in scripts) { Send(m, "OnDestroy"); routines.RemoveAll(r => r.owner == m); }
+				foreach (var g in tree)
 				{
-					foreach (var c in t.gameObject.components.ToList()) DestroyComponent(c);
-					t.gameObject.destroyed = true;
-					objects.Remove(t.gameObject);
+					foreach (var c in g.components) c.destroyed = true;
+					g.destroyed = true;
+					objects.Remove(g);
 				}
 				go.transform.parent = null;
 			}
