@@ -92,9 +92,6 @@ public static class GameScene
 		var launch = manager.AddComponent<Launch>();
 		launch.trialVersion = true;
 		launch.LevelMode = levelMode;
-		// Themes move on as their lifetime runs out; without it the theme system keeps fading back
-		// to the starting theme, resetting the spawner each time.
-		launch.ProgressionMode = true;
 		manager.AddComponent<AudioSource>();
 
 		var loadingSpawner = SpawnSystem("LoadingSpawner", new Vector3(0, -60, 0), Spawn(ball, "Ball", 10, 3));
@@ -227,9 +224,9 @@ public static class GameScene
 		var achievements = manager.AddComponent<AchievementManager>();
 		var acs = achievements.achievementSystem = new AchievementSystem();
 		acs.textInstance = text;
-		acs.achievementText = Message("Achievement", 100, 140);
-		acs.achievementIcon = Message("", 60, 140, Tex("achievementIcon", 32, 32));
-		acs.achievementBack = Message("", 100, 140, Tex("achievementBack", 300, 40));
+		acs.achievementText = Message("Achievement", -150, 140);
+		acs.achievementIcon = Message("", -190, 140, Tex("achievementIcon", 32, 32));
+		acs.achievementBack = Message("", -150, 140, Tex("achievementBack", 300, 40));
 		acs.globalAchievements = new[] { CountAchievement(), TimeAchievement() };
 
 		var powerups = manager.AddComponent<PowerupSystem>();
@@ -270,7 +267,8 @@ public static class GameScene
 		game.PointsFont = Text("PointsFont");
 		game.loadingSpawnSystem = game.defaultSpawnSystem = loadingSpawner;
 		game.scoreMessage = Message("score", 0, 40);
-		game.pointsMessages = new[] { Message("0", 0, 10), Message("balls", 40, 10) };
+		// The share buttons come with the points at game over.
+		game.pointsMessages = new[] { Message("0", 0, 10), Message("balls", 40, 10), Button("Tweet", -60, -40, "Twitter", 1), Button("Share", 60, -40, "Facebook", 1) };
 		game.powerupMinTime = 5;
 		game.powerupRandTime = 5;
 
