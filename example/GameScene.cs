@@ -71,7 +71,7 @@ public static class GameScene
 		loader.@object = Quad("LogoQuad", false, null);
 	}
 
-	static void Camera() => new GameObject("Main Camera").AddComponent<Camera>();
+	static void Camera() => new GameObject("Main Camera").AddComponent<Camera>().orthographicSize = Height;
 
 	// ---- the game ----
 
