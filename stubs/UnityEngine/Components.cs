@@ -95,9 +95,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public int timeSamples;
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Camera : Behaviour

@@ -10,10 +10,9 @@ namespace UnityEngine
 	{
 		/// <summary>Where log lines go; the console unless the host says otherwise.</summary>
 		public static Action<string> Output = Console.WriteLine;
-		public static readonly List<string> Log = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
 
-		internal static void Print(string line) { Log.Add(line); Output?.Invoke(line); }
+		internal static void Print(string line) => Output?.Invoke(line);
 		internal static void Fail(MonoBehaviour m, string message, Exception e)
 		{
 			var line = $"Exception in {m?.GetType().Name}.{message}: {e}";
@@ -25,7 +24,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.Reset();
-			Log.Clear(); Errors.Clear();
+			Errors.Clear();
 			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.time = 0; Time.frameCount = 0; Time.realtimeSinceStartup = 0;
 			Release(); Input.held.Clear(); Input.down.Clear(); Input.keysDown.Clear();
 			Input.acceleration = Vector3.zero; Input.mousePosition = Vector3.zero; Input.mouseHeld = false;

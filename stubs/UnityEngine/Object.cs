@@ -99,7 +99,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag => gameObject.tag;
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public Renderer renderer => gameObject.renderer;
 		public Collider collider => gameObject.collider;
@@ -171,7 +170,6 @@ namespace UnityEngine
 			set => rotation = Quaternion.Euler(0, 0, (float)Math.Atan2(-value.x, value.y) * Mathf.Rad2Deg);
 		}
 		public Vector3 right => rotation * Vector3.right;
-		public int childCount => children.Count;
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		internal IEnumerable<Transform> Descendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.Descendants()));
