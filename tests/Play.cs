@@ -36,12 +36,18 @@ static class Play
 
 	public static void Click(float x, float y) { Host.Click(x, y); Host.Frames(2); }
 
-	/// <summary>From the main menu: Play, then a tap on the carousel's centre slide.</summary>
-	public static void StartRound()
+	/// <summary>From the main menu: Play, which opens the theme carousel.</summary>
+	public static void OpenCarousel()
 	{
 		Host.Frames(30);
 		Click(850, 40);
 		Host.Frames(30);
+	}
+
+	/// <summary>From the main menu: Play, then a tap on the carousel's centre slide.</summary>
+	public static void StartRound()
+	{
+		OpenCarousel();
 		Click(480, 420);
 		Host.Frame();
 	}

@@ -7,9 +7,7 @@ public class ShopTests
 	static ShopUI OpenShop()
 	{
 		Play.Start(returning: true);
-		Host.Frames(30);
-		Play.Click(850, 40);
-		Host.Frames(20);
+		Play.OpenCarousel();
 		Assert.True(Play.Drawn("returnShop"));
 		Play.Click(100, 600);
 		Host.Frames(20);

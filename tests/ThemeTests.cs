@@ -77,14 +77,6 @@ public class ThemeTests
 
 public class ThemeCarouselTests
 {
-	static void OpenCarousel()
-	{
-		Play.Start(returning: true);
-		Host.Frames(30);
-		Play.Click(850, 40);
-		Host.Frames(20);
-	}
-
 	static void Step(string button)
 	{
 		Host.Hold(button);
@@ -96,7 +88,8 @@ public class ThemeCarouselTests
 	[Fact]
 	public void SlidesMoveAndSelectTheCentredThemeAndATapStartsARound()
 	{
-		OpenCarousel();
+		Play.Start(returning: true);
+		Play.OpenCarousel();
 		Assert.Equal("bubblegumOdyssey", Prefs.GetString("CurrentTheme"));
 		Assert.True(Play.Drawn("frost"));
 		Step("PrevSlide");
@@ -110,7 +103,8 @@ public class ThemeCarouselTests
 	[Fact]
 	public void ALockedSlideShowsItsCostAndUnlocksOnlyWithEnoughPoints()
 	{
-		OpenCarousel();
+		Play.Start(returning: true);
+		Play.OpenCarousel();
 		Step("NextSlide");
 		Assert.Equal("lockedTheme", Prefs.GetString("CurrentTheme"));
 		Assert.Equal("500", Play.Manager<ThemeUI>().costMessages[0].text);
@@ -129,7 +123,8 @@ public class ThemeCarouselTests
 	[Fact]
 	public void AFullVersionSlideStaysLockedInTheTrial()
 	{
-		OpenCarousel();
+		Play.Start(returning: true);
+		Play.OpenCarousel();
 		Step("NextSlide");
 		Step("NextSlide");
 		Assert.Equal("fullTheme", Prefs.GetString("CurrentTheme"));
@@ -145,7 +140,8 @@ public class ThemeCarouselTests
 	[Fact]
 	public void TheBestTimeShowsForTheDifficulty()
 	{
-		OpenCarousel();
+		Play.Start(returning: true);
+		Play.OpenCarousel();
 		Prefs.SetInt("SystemHighTimebubblegumOdysseyBoard2", 135);
 		Prefs.SetInt("DifficultyMode", 2);
 		Host.Frame();
