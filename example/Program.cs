@@ -39,7 +39,7 @@ public static class Program
 		switch (words[0])
 		{
 			case "frames": Host.Frames((int)Number(words[1])); break;
-			case "click": Host.Click(Number(words[1]), Number(words[2])); Host.Frames(2); break;
+			case "click": Host.Click(Number(words[1]), Number(words[2])); Host.Frame(); break;
 			case "touch": Host.Touch(Number(words[1]), Number(words[2])); break;
 			case "release": Host.Release(); break;
 			case "pad": Host.PadTouch(Number(words[1]), Number(words[2])); break;

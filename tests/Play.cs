@@ -34,7 +34,7 @@ static class Play
 
 	public static T Manager<T>() where T : Component => GameObject.Find("GameManager").GetComponent<T>();
 
-	public static void Click(float x, float y) { Host.Click(x, y); Host.Frames(2); }
+	public static void Click(float x, float y) { Host.Click(x, y); Host.Frame(); }
 
 	/// <summary>From the main menu: Play, which opens the theme carousel.</summary>
 	public static void OpenCarousel()

@@ -258,7 +258,7 @@ namespace UnityEngine
 			RunCoroutines();
 			GUI.BeginFrame();
 			foreach (var m in LiveScripts().ToList())
-				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUI.BeginScript(); Send(m, "OnGUI"); }
+				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUI.BeginScript(m); Send(m, "OnGUI"); }
 			foreach (var o in destroyQueue.ToList()) DestroyNow(o);
 			destroyQueue.Clear();
 			if (pendingScene != null && Time.frameCount >= pendingFrame)

@@ -13,7 +13,7 @@ namespace UnityEngine
 	public class GUIDraw
 	{
 		public string kind, content;
-		internal int script;
+		internal object owner;
 		public Rect rect;
 		public float alpha;
 		public override string ToString() => $"{kind} {content} {rect} alpha {alpha:0.00}";
@@ -23,13 +23,11 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		internal static readonly List<GUIDraw> draws = new List<GUIDraw>();
+		/// <summary>The host's click for this frame, and the script whose button on top is under it.</summary>
 		internal static Vector2? click;
-		/// <summary>The button (by its order in the frame) that the last frame's click landed on.</summary>
-		internal static int pressed = -1;
-		static int buttons;
+		static object target, current;
 
-		static int script;
-		static void Record(string kind, Rect rect, string content) => draws.Add(new GUIDraw { kind = kind, rect = rect, content = content, alpha = color.a, script = script });
+		static void Record(string kind, Rect rect, string content) => draws.Add(new GUIDraw { kind = kind, rect = rect, content = content, alpha = color.a, owner = current });
 
 		public static void Label(Rect rect, string text) => Record("label", rect, "\"" + text + "\"");
 		public static void Label(Rect rect, string text, GUIStyle style) => Label(rect, text);
@@ -37,23 +35,23 @@ namespace UnityEngine
 		public static void Label(Rect rect, Texture image, GUIStyle style) => Label(rect, image);
 		public static void DrawTexture(Rect rect, Texture image) { if (image != null) Record("texture", rect, image.name); }
 		public static bool Button(Rect rect, Texture image) => Button(rect, image, null);
-		/// <summary>True in the frame after a click that landed on it: of the buttons under the click,
-		/// the first one of the script that drew last, the one on top.</summary>
+		/// <summary>True in the frame of the host's click when it falls inside and this script's buttons
+		/// are on top there; within a script, the first button under the click takes it.</summary>
 		public static bool Button(Rect rect, Texture image, GUIStyle style)
 		{
 			Record("button", rect, image != null ? image.name : "");
-			return buttons++ == pressed;
+			if (click is Vector2 p && current == target && rect.Contains(p)) { click = null; return true; }
+			return false;
 		}
 
-		internal static void BeginFrame() { draws.Clear(); color = Color.white; buttons = 0; }
-		internal static void BeginScript() { script++; GUILayout.cursorY = 0; }
+		internal static void BeginFrame() { draws.Clear(); color = Color.white; }
+		internal static void BeginScript(object script) { current = script; GUILayout.cursorY = 0; }
 
-		internal static void EndFrame()
+		/// <summary>A click in the next frame: the script on top under it is the one that drew last there.</summary>
+		internal static void Aim(Vector2 p)
 		{
-			var hit = click is Vector2 p ? draws.Where(d => d.kind == "button").Select((d, i) => (d, i)).Where(b => b.d.rect.Contains(p))
-				.OrderByDescending(b => b.d.script).ThenBy(b => b.i).FirstOrDefault() : default;
-			pressed = hit.d != null ? hit.i : -1;
-			click = null;
+			click = p;
+			target = draws.LastOrDefault(d => d.kind == "button" && d.rect.Contains(p))?.owner;
 		}
 	}
 

@@ -28,7 +28,7 @@ namespace UnityEngine
 			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.time = 0; Time.frameCount = 0; Time.realtimeSinceStartup = 0;
 			Release(); Input.held.Clear(); Input.down.Clear(); Input.keysDown.Clear();
 			Input.acceleration = Vector3.zero; Input.mousePosition = Vector3.zero; Input.mouseHeld = false;
-			GUI.click = null; GUI.pressed = -1; GUI.draws.Clear();
+			GUI.click = null; GUI.draws.Clear();
 			Physics.Reset();
 			PlayerPrefs.ints.Clear();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -46,7 +46,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Engine.Frame();
-			GUI.EndFrame();
+			GUI.click = null;
 			Input.down.Clear(); Input.keysDown.Clear(); Input.mouseHeld = false;
 		}
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
@@ -58,11 +58,11 @@ namespace UnityEngine
 		public static void Hold(string button) { if (Input.held.Add(button)) Input.down.Add(button); }
 		public static void Let(string button) => Input.held.Remove(button);
 		public static void Key(KeyCode key) => Input.keysDown.Add(key);
-		/// <summary>A tap at a GUI point (y down): the mouse is down there in the next frame, and the
-		/// topmost button drawn under it fires in the frame after.</summary>
+		/// <summary>A tap at a GUI point (y down) in the next frame: the mouse is down there, and the
+		/// button on top there fires.</summary>
 		public static void Click(float x, float y)
 		{
-			GUI.click = new Vector2(x, y);
+			GUI.Aim(new Vector2(x, y));
 			Input.mousePosition = new Vector3(x, Screen.height - y, 0);
 			Input.mouseHeld = true;
 		}
