@@ -29,7 +29,6 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator body;
-			public Coroutine handle;
 			public object wait;
 			public float resumeAt;
 			public int frame;
@@ -173,9 +172,9 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
 		{
-			var r = new Routine { owner = owner, body = body, handle = new Coroutine(), frame = Time.frameCount };
+			var r = new Routine { owner = owner, body = body, frame = Time.frameCount };
 			if (Step(r)) routines.Add(r);
-			return r.handle;
+			return new Coroutine();
 		}
 
 		/// <summary>Runs a coroutine to its next yield; false once it has ended.</summary>
@@ -184,7 +183,7 @@ namespace UnityEngine
 			bool more;
 			try { more = r.body.MoveNext(); }
 			catch (Exception e) { Host.Fail(r.owner, "coroutine", e); more = false; }
-			if (!more) { r.handle.done = true; return false; }
+			if (!more) return false;
 			r.wait = r.body.Current;
 			if (r.wait is WaitForSeconds w) r.resumeAt = Time.time + w.seconds;
 			return true;
@@ -195,7 +194,6 @@ namespace UnityEngine
 			WaitForSeconds _ => Time.time >= r.resumeAt,
 			AsyncOperation op => op.isDone,
 			WWW www => www.isDone,
-			Coroutine c => c.done,
 			_ => true,
 		};
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody => collider.rigidbody;
 		public ContactPoint[] contacts { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
 	}

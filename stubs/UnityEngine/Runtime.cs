@@ -67,10 +67,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class Coroutine : YieldInstruction
-	{
-		internal bool done;
-	}
+	public class Coroutine : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
