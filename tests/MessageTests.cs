@@ -94,8 +94,9 @@ public class SmallScriptTests
 	public void TheBackgroundFitsTheScreenOncePerResize()
 	{
 		Play.Start(returning: true);
-		Host.Frames(2);
 		var foreground = GameObject.Find("Foreground");
+		// Made in GameManager.Start, it covers the screen from its first frame.
+		Assert.Equal(Screen.width * 2.1f, foreground.transform.localScale.x, 1);
 		var resize = foreground.GetComponent<ResizeBackground>();
 		resize.Resize();
 		Assert.Equal(new Vector3(517, 517, 1), foreground.transform.localScale);

@@ -89,10 +89,28 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> LiveScripts() =>
 			objects.ToList().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>().ToList());
 
+		static bool Live(MonoBehaviour m) => !m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy;
+
+		/// <summary>Main, then Start, for every live script that has not started, those made meanwhile too.</summary>
+		static void StartPending()
+		{
+			List<MonoBehaviour> pending;
+			while ((pending = LiveScripts().Where(m => !m.started && Live(m)).ToList()).Count > 0)
+				foreach (var m in pending)
+				{
+					if (m.started || !Live(m)) continue;
+					m.started = true;
+					Send(m, "Main");
+					Send(m, "Start");
+				}
+		}
+
+		/// <summary>A frame message for the started scripts, after starting any made since the last one.</summary>
 		static void CallAll(string name)
 		{
+			StartPending();
 			foreach (var m in LiveScripts().ToList())
-				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) Send(m, name);
+				if (m.started && Live(m)) Send(m, name);
 		}
 
 		internal static void Awaken(Component c)
@@ -233,13 +251,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.realtimeSinceStartup += FrameTime;
-			foreach (var m in LiveScripts().ToList())
-			{
-				if (m.started || m.destroyed || !m.awoken || !m.enabled || !m.gameObject.activeInHierarchy) continue;
-				m.started = true;
-				Send(m, "Main");
-				Send(m, "Start");
-			}
+			StartPending();
 			float dt = FrameTime * Time.timeScale;
 			fixedAccumulator += dt;
 			for (int steps = 0; fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0; steps++)
@@ -255,8 +267,9 @@ namespace UnityEngine
 			CallAll("Update");
 			RunCoroutines();
 			GUI.BeginFrame();
+			StartPending();
 			foreach (var m in LiveScripts().ToList())
-				if (!m.destroyed && m.awoken && m.enabled && m.gameObject.activeInHierarchy) { GUI.BeginScript(m); Send(m, "OnGUI"); }
+				if (m.started && Live(m)) { GUI.BeginScript(m); Send(m, "OnGUI"); }
 			foreach (var o in destroyQueue.ToList()) DestroyNow(o);
 			destroyQueue.Clear();
 			if (pendingScene != null && Time.frameCount >= pendingFrame)
