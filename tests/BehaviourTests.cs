@@ -27,13 +27,14 @@ public class BehaviourTests
 		sinker.rigidbody.velocity = new Vector3(10, 50, 0);
 		sinker.AddComponent<NoUpward>();
 		var biased = Body(500, 0);
-		biased.AddComponent<MovementBias>().SetBias(new Vector2(3, 0));
+		biased.AddComponent<MovementBias>().SetBias(new Vector2(30, 0));
 		biased.rigidbody.velocity = new Vector3(100, 0, 0);
-		Body(560, -60);
+		Body(560, -95);
 		Host.Frames(60);
 		Assert.InRange(rocket.rigidbody.velocity.y, 195, 205);
 		Assert.Equal(new Vector3(10, 0, 0), sinker.rigidbody.velocity);
-		Assert.InRange(biased.rigidbody.velocity.x, 90, 99);
+		// The glancing contact leaves about 95; the bias takes some 11 more off as they part.
+		Assert.InRange(biased.rigidbody.velocity.x, 80, 88);
 	}
 
 	[Fact]

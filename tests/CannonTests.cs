@@ -26,6 +26,18 @@ public class CannonTests
 	}
 
 	[Fact]
+	public void ShotsPushAFallingBallBackUp()
+	{
+		Play.Round();
+		var ball = Play.Manager<GameManager>().GetSpawner().objects[0].SpawnPrecise(0, 0.8f, 0.5f, 0.5f);
+		Host.Touch(Screen.width / 2f, 600);
+		Host.Hold("Fire");
+		Assert.True(Play.Until(() => ball.rigidbody.velocity.y > 0, 120));
+		Host.Frames(30);
+		Assert.True(Play.Manager<GameManager>().IsPlaying());
+	}
+
+	[Fact]
 	public void TiltAimsWithTheSensitivityInversionAndOrientation()
 	{
 		var gun = Play.Round(tiltMode: 0);

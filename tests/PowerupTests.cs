@@ -14,7 +14,7 @@ public class PowerupTests
 		crate.SetPowerup(system.powerups[kind].GetComponent<Powerup_Base>());
 		system.powerupObj.SetActiveRecursively(true);
 		system.powerupObj.transform.position = new Vector3(0, -350, 1);
-		system.powerupObj.rigidbody.useGravity = false;
+		system.powerupObj.rigidbody.Sleep();
 		return crate;
 	}
 
@@ -39,13 +39,16 @@ public class PowerupTests
 		Assert.True(system.powerupObj.activeSelf);
 		var crate = system.powerupObj.GetComponent<Powerup>();
 		system.powerupObj.transform.position = new Vector3(0, -350, 1);
-		system.powerupObj.rigidbody.useGravity = false;
-		system.powerupObj.rigidbody.velocity = Vector3.zero;
+		system.powerupObj.rigidbody.Sleep();
 		Shoot(1);
 		Shoot(2);
 		Shoot();
 		var shards = system.powerupObj.transform.Cast<Transform>().Where(t => t.name == "Shard").ToList();
-		Assert.All(shards, s => Assert.True(s.renderer.material.color.a > 0));
+		var broken = shards.Select(s => s.position).ToList();
+		Host.Frames(10);
+		// The shards fly apart and fade where they can be seen.
+		Assert.All(shards, s => Assert.True(s.renderer.isVisible && s.renderer.material.color.a is > 0 and < 1));
+		Assert.All(shards.Zip(broken), p => Assert.InRange((p.First.position - p.Second).magnitude, 10, 200));
 		Host.Frames(40);
 		Assert.False(system.powerupObj.activeSelf);
 	}
@@ -123,6 +126,7 @@ public class ShieldAndTurretTests
 		Assert.Equal(-1, layers[1].shield.rigidbody.angularVelocity.z);
 		var ball = (GameObject)Object.Instantiate(Play.Manager<GameManager>().GetSpawner().objects[0].spawn.@object, layers[1].shield.transform.position + new Vector3(0, 200, 0), Quaternion.identity);
 		ball.transform.localScale = new Vector3(60, 60, 60);
+		ball.rigidbody.mass = 6;
 		ball.rigidbody.useGravity = false;
 		ball.rigidbody.velocity = new Vector3(0, -200, 0);
 		Host.Frames(4);

@@ -30,8 +30,10 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		[SerializeField] PhysicMaterial shared;
 		PhysicMaterial own;
-		public PhysicMaterial material { get => own ??= new PhysicMaterial(); set => own = value == null ? null : new PhysicMaterial { bounciness = value.bounciness, bounceCombine = value.bounceCombine }; }
+		/// <summary>The collider's own copy of the material it was given, made on first use.</summary>
+		public PhysicMaterial material { get => own ??= new PhysicMaterial { bounciness = shared?.bounciness ?? 0, bounceCombine = shared?.bounceCombine ?? 0 }; set { shared = value; own = null; } }
 		internal float radius => Mathf.Abs(transform.lossyScale.x) * 0.5f;
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for the game engine's physics: plain motion under gravity and sphere contacts,
-// no physics engine. Bodies are moved and contacts reported; collisions are not resolved.
+// no physics engine. Bodies are moved, contacts reported, and two colliders that meet exchange
+// their velocities along the contact normal by their masses and bounciness.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -79,9 +80,37 @@ namespace UnityEngine
 		static void Report((Collider a, Collider b) pair, string message)
 		{
 			if (!pair.a || !pair.b) return;
-			Engine.SendAll(pair.a.gameObject, message, Contact(pair.a, pair.b));
-			Engine.SendAll(pair.b.gameObject, message, Contact(pair.b, pair.a));
+			Collision seenByA = Contact(pair.a, pair.b), seenByB = Contact(pair.b, pair.a);
+			if (message == "OnCollisionEnter") Bounce(pair.a, pair.b);
+			Engine.SendAll(pair.a.gameObject, message, seenByA);
+			Engine.SendAll(pair.b.gameObject, message, seenByB);
 		}
+
+		/// <summary>The response when two colliders meet: velocities along the normal in the plane of play
+		/// exchanged by mass, with the combined bounciness; a collider without an awake body does not move.</summary>
+		static void Bounce(Collider a, Collider b)
+		{
+			Rigidbody ra = Movable(a), rb = Movable(b);
+			var normal = ((Vector3)(Vector2)(b.transform.position - a.transform.position)).normalized;
+			if ((ra == null && rb == null) || normal == Vector3.zero) return;
+			float closing = (ra ? Vector3.Dot(ra.velocity, normal) : 0) - (rb ? Vector3.Dot(rb.velocity, normal) : 0);
+			if (closing <= 0) return;
+			float change = (1 + Bounciness(a.material, b.material)) * closing;
+			float shareA = ra == null ? 0 : rb == null ? 1 : rb.mass / (ra.mass + rb.mass);
+			if (ra) ra.velocity -= normal * (change * shareA);
+			if (rb) rb.velocity += normal * (change * (1 - shareA));
+		}
+
+		static Rigidbody Movable(Collider c) => c.rigidbody != null && !c.rigidbody.sleeping ? c.rigidbody : null;
+
+		/// <summary>The two materials' bounciness, combined by the mode of higher priority.</summary>
+		static float Bounciness(PhysicMaterial a, PhysicMaterial b) => (PhysicMaterialCombine)System.Math.Max((int)a.bounceCombine, (int)b.bounceCombine) switch
+		{
+			PhysicMaterialCombine.Minimum => System.Math.Min(a.bounciness, b.bounciness),
+			PhysicMaterialCombine.Multiply => a.bounciness * b.bounciness,
+			PhysicMaterialCombine.Maximum => System.Math.Max(a.bounciness, b.bounciness),
+			_ => (a.bounciness + b.bounciness) / 2,
+		};
 
 		/// <summary>The collision as seen by self: the other object, the point on self's surface toward it.</summary>
 		static Collision Contact(Collider self, Collider other)
