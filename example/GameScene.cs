@@ -224,9 +224,9 @@ public static class GameScene
 		var achievements = manager.AddComponent<AchievementManager>();
 		var acs = achievements.achievementSystem = new AchievementSystem();
 		acs.textInstance = text;
-		acs.achievementText = Message("Achievement", -150, 140);
-		acs.achievementIcon = Message("", -190, 140, Tex("achievementIcon", 32, 32));
-		acs.achievementBack = Message("", -150, 140, Tex("achievementBack", 300, 40));
+		acs.achievementText = Message("Achievement", 0, 140);
+		acs.achievementIcon = Message("", -40, 140, Tex("achievementIcon", 32, 32));
+		acs.achievementBack = Message("", 0, 140, Tex("achievementBack", 300, 40));
 		acs.globalAchievements = new[] { CountAchievement(), TimeAchievement() };
 
 		var powerups = manager.AddComponent<PowerupSystem>();
@@ -252,6 +252,8 @@ public static class GameScene
 		tutorial.RecommendedControl = Message("Tilt is recommended", 0, 70);
 		tutorial.RecommendedControl.blockCannon = 2;
 		tutorial.MenuMessages = new[] { Message("Choose your controls", 0, 60), Button("Tilt", -40, 0, "TiltMode", 0), Button("Touch", 40, 0, "TiltMode", 1), Button("Go", 0, -40, "TutorialToggle", 1) };
+		// Go stays hidden, so it cannot be pressed, until Tilt or Touch is chosen.
+		tutorial.MenuMessages[3].checkPreference = new MessageDisplay.CheckPreference { check = true, prefString = "TiltMode", prefValue = 2, lessThan = true, maxAlpha = 0 };
 		tutorial.tiltMessages = TutorialSteps("Tilt");
 		tutorial.touchMessages = TutorialSteps("Touch");
 		tutorial.failMessages = new[] { Message("Try again?", 0, 60, Tex("failed", 200, 60)), Button("Continue", -50, 0, "ContinueTutorial", 1), Button("Exit", 0, 0, "ExitTutorial", 1), Button("Restart", 50, 0, "RestartTutorial", 1) };
@@ -279,6 +281,8 @@ public static class GameScene
 	static GameObject Ball(string name)
 	{
 		var ball = Body(name, true, "Default");
+		// Light enough that a stream of shots pushes a ball of the spawner's size back up.
+		ball.rigidbody.mass = 0.1f;
 		ball.AddComponent<KillVisibleBelow>();
 		return ball;
 	}
@@ -317,9 +321,12 @@ public static class GameScene
 		spark.AddComponent<ParticleEmitter>();
 		var sparks = Make("Sparks", true);
 		spark.transform.parent = sparks.transform;
+		// The Riser and the Vortex have layers of their own, so the Riser's ignore leaves other balls' contacts on.
 		var vortex = Ball("Vortex");
+		vortex.layer = 15;
 		vortex.AddComponent<Vortex>();
 		var riser = Ball("Riser");
+		riser.layer = 14;
 		riser.AddComponent<SwitchToUpward>().Bullet = Body("RiserBullet", true, "Bullets");
 		riser.AddComponent<IgnoreLayerCollision>().Ignore = new[] { vortex };
 		var fader = Ball("Fader");
@@ -334,7 +341,8 @@ public static class GameScene
 		objects[0].spawn.Formation = true;
 		objects[0].formation = new FormationSettings { Rows = 1, Columns = 3 };
 		objects[0].spawn.partners = new[] { 1 };
-		objects[0].physics = new PhysicsSettings { NonUpward = true, minAngularVelocity = 1, MovementBias = new Vector2(0.5f, 0) };
+		objects[0].physics = new PhysicsSettings { NonUpward = true, minAngularVelocity = 1 };
+		objects[1].physics = new PhysicsSettings { MovementBias = new Vector2(0.5f, 0) };
 		objects[1].spawn.postSpawn = new PostSpawn { @object = 0, chance = 0.5f };
 		objects[1].spawn.preDelay = 1;
 		objects[2].physics = new PhysicsSettings { AdditionalAcceleration = new Vector2(0, -20), diveBomb = new DiveBombObj { DiveAcceleration = new Vector2(0, -80), NormalColor = Color.white, ActiveColor = new Color(1, 0, 0) }, Clumping = new ClumpingSettings { Clumps = true } };
@@ -435,7 +443,7 @@ public static class GameScene
 		var crate = Body("Crate", true, "Default");
 		var powerup = crate.AddComponent<Powerup>();
 		powerup.cracks = new[] { Tex("crack0", 64, 64), Tex("crack1", 64, 64), Tex("crack2", 64, 64) };
-		powerup.shardVelocity = 100;
+		powerup.shardVelocity = 0.5f;
 		powerup.shardRotation = 1;
 		var directions = new[] { new Vector2(-1, 1), new Vector2(1, 1), new Vector2(-1, -1), new Vector2(1, -1) };
 		powerup.shard = new Shard[4];
@@ -472,6 +480,7 @@ public static class GameScene
 		contact.ObjNames = new[] { "Ball", "Diver" };
 		var shield = cannon.AddComponent<ShieldScript>();
 		shield.ShieldComponent = Body("ShieldPiece", true, "Shield", false);
+		shield.ShieldComponent.rigidbody.mass = 1000;
 		shield.shields = new[] { new ShieldLayer { MaxRadius = 60, rotation = 1 }, new ShieldLayer { MaxRadius = 80, rotation = -1 } };
 		return cannon;
 	}
@@ -479,6 +488,7 @@ public static class GameScene
 	static GameObject Bullet(string name)
 	{
 		var bullet = Body(name, true, "Bullets", false);
+		bullet.collider.material = new PhysicMaterial { bounciness = 1, bounceCombine = PhysicMaterialCombine.Maximum };
 		bullet.AddComponent<KillInvisible>();
 		return bullet;
 	}

@@ -25,7 +25,9 @@ public class AchievementTests
 		Assert.Equal("Played two games", acs.achievementText.text);
 		Host.Frames(40);
 		Assert.True(acs.achievementOffset.x < -100);
-		Assert.NotNull(Play.Text("Played two games"));
+		Assert.True(Play.Text("Played two games").renderer.isVisible);
+		Assert.True(Play.Until(() => !acs.showAchievement, 300));
+		Assert.False(Play.Text("Played two games").renderer.isVisible);
 	}
 
 	[Fact]

@@ -34,10 +34,14 @@ public class SpawnTests
 		Assert.NotNull(Spawned(o[4]).GetComponent<Slider>());
 		Assert.NotNull(Spawned(o[5]).GetComponent<Straightline>());
 		Assert.True(Spawned(o[6]).GetComponent<KeepRotating>().windBased);
+		Assert.NotNull(Spawned(o[7]).GetComponent<SwitchToUpward>());
+		Host.Frame();
+		// The Riser's ignore leaves the other balls' contacts on.
+		Assert.False(Physics.GetIgnoreLayerCollision(0, 0));
+		Assert.Equal(new Vector2(0.5f, 0), Spawned(o[1]).GetComponent<MovementBias>().bias);
 		o[0].spawn.Formation = false;
 		var ball = Spawned(o[0]);
 		Assert.NotNull(ball.GetComponent<NoUpward>());
-		Assert.Equal(new Vector2(0.5f, 0), ball.GetComponent<MovementBias>().bias);
 		Assert.Equal(1, ball.GetComponent<KeepRotating>().minRotation);
 		Assert.True(ball.transform.position.y > Screen.height);
 	}

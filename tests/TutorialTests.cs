@@ -12,9 +12,13 @@ public class TutorialTests
 		Assert.Equal("tutorial", Prefs.GetString("CurrentTheme"));
 		Assert.Equal(2, Prefs.GetInt("TiltMode"));
 		Host.Frames(40);
-		Play.Click(640, 320);
-		Play.Click(480, 480);
 		var tutorial = Play.Manager<TutorialManager>();
+		// Go does nothing until a control is chosen.
+		Play.Click(480, 480);
+		Assert.False(tutorial.tiltTouchChosen);
+		Play.Click(640, 320);
+		Host.Frames(30);
+		Play.Click(480, 480);
 		Assert.True(Play.Until(() => tutorial.currMessage.text != "Tilt is recommended", 5));
 		return tutorial;
 	}
