@@ -500,6 +500,10 @@ public class GameManager : MonoBehaviour {
 		wasGameover = true;
 		playing = false;
 		
+		// TurnOff saves this round's shots under "BulletsFired" before the payout reads them.
+		if(gun.active == active)
+			gunScript.TurnOff();
+		
 		if(PreviewLabs.PlayerPrefs.GetInt("TutorialOn") == 0){
 			finalTime = Mathf.RoundToInt(GameTimer);
 
@@ -616,9 +620,6 @@ public class GameManager : MonoBehaviour {
 				EtceteraAndroid.showAlert("Unlock new levels!","You've earned enough balls to unlock the CLASSIC level! Tap it on the level select menu to unlock it!","OK");
 			}
 		}
-		
-		if(gun.active == active)
-			gunScript.TurnOff();
 		
 		timer.active = false;
 		

@@ -48,7 +48,8 @@ public class RoundTests
 		Prefs.SetInt("DifficultyMode", difficulty);
 		Play.StartRound();
 		Prefs.SetInt("Points", before);
-		Prefs.SetInt("BulletsFired", bullets);
+		// The round's shots, as if fired (the next test fires them for real).
+		typeof(GunScript).GetField("lightBulletsFired", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameObject.Find("Gun").GetComponent<GunScript>(), bullets);
 		var gm = Play.Manager<GameManager>();
 		gm.GameTimer = seconds;
 		gm.SetGameOver();
@@ -62,6 +63,23 @@ public class RoundTests
 		Assert.Equal(270, PointsFor(130, 0));
 		Assert.Equal(170, PointsFor(130, 200));
 		Assert.Equal(220, PointsFor(130, 150));
+	}
+
+	[Fact]
+	public void TheRoundsOwnShotsDecideTheFewBulletsBand()
+	{
+		Play.Round();
+		Prefs.SetInt("Points", 0);
+		Host.Touch(Screen.width / 2f, 600);
+		Host.Hold("Fire");
+		Host.Frames(190);
+		Host.Let("Fire");
+		var gm = Play.Manager<GameManager>();
+		gm.GameTimer = 70;
+		gm.SetGameOver();
+		Assert.InRange(Prefs.GetInt("LightBullets"), 60, 89);
+		// 70 for the time, 10 for the minute squared, 25 for 60 to 89 shots in a minute; cut to tens.
+		Assert.Equal(100, Prefs.GetInt("Points"));
 	}
 
 	[Fact]
