@@ -413,7 +413,6 @@ public class Spawner {
 	}
 	
 	public virtual void RestoreGravity() {
-		// This restores the unscaled value, unlike Setup, which multiplies by the pixel ratio.
-		Physics.gravity = Gravity;
+		Physics.gravity = Gravity * pixelRatio;
 	}
 }

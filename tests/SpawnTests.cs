@@ -158,7 +158,7 @@ public class SpawnTests
 		{
 			GameObject.Find("Wind").GetComponent<RandomWind>().Do();
 			Assert.InRange(Mathf.Abs(Physics.gravity.x), 5, 20);
-			Assert.Equal(-100, Physics.gravity.y);
+			Assert.Equal(-100 * GameManager.pixelRatio(), Physics.gravity.y);
 		}
 	}
 }
