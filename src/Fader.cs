@@ -74,7 +74,7 @@ public class Fader : MonoBehaviour
          fadeAmount += (fadeTime != 0)? 
                         Time.deltaTime * (1/fadeTime):
                         1;
-         if(fadeAmount > 1)
+         if(fadeAmount >= 1)
          {
             fadeAmount = 1;
             // Physics resumes only when fully opaque.

@@ -60,13 +60,14 @@ public class BehaviourTests
 	public void AFaderAppearsAtItsHeightAndBecomesSolidOnceFadedIn()
 	{
 		var fader = Body(0, 0).AddComponent<Fader>();
-		fader.SetParameters(0.5f, 0, 1, 0.5f);
+		fader.SetParameters(0.5f, 0, 0.5f, 0.5f);
 		Assert.Equal(0.5f * Screen.height, fader.transform.position.y, 1);
 		Assert.False(fader.collider.enabled);
-		Host.Frames(20);
+		Host.Frames(10);
 		Assert.True(fader.collider.enabled);
 		Assert.True(fader.rigidbody.IsSleeping());
-		Host.Frames(15);
+		// At 30 frames a second the fade lands on exactly 1 in its 15th frame.
+		Host.Frames(6);
 		Assert.Equal(1, fader.renderer.material.color.a);
 		Assert.False(fader.rigidbody.IsSleeping());
 	}
