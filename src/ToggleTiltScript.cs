@@ -28,7 +28,8 @@ public class ToggleTiltScript : MonoBehaviour {
         if(GUILayout.Button(tiltTexture, skin)){
             // Flips between 0 and 1 only, so TiltTextures needs at least two entries.
             tilt = (tilt + 1) % 2;
-            PreviewLabs.PlayerPrefs.SetInt("Tilt", tilt);
+            // The cannon's TiltMode is 0 for tilt and 1 for touch.
+            PreviewLabs.PlayerPrefs.SetInt("TiltMode", 1 - tilt);
             tiltTexture = ((tilt == 1) ? TiltTextures[1] : TiltTextures[0]);		
         }
         
@@ -57,7 +58,7 @@ public class ToggleTiltScript : MonoBehaviour {
   {
     	// Main is not a Unity message; tilt and loadText keep their defaults unless something
     	// calls it.
-    	tilt = PreviewLabs.PlayerPrefs.GetInt("Tilt");
+    	tilt = 1 - PreviewLabs.PlayerPrefs.GetInt("TiltMode");
     	loadText = GetComponent("GUIText") as GUIText;
   }
 }

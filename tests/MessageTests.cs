@@ -80,10 +80,11 @@ public class SmallScriptTests
 	{
 		Play.Start("extras", returning: true);
 		var text = GameObject.Find("TiltToggle").GetComponent<GUIText>();
-		Play.Click(50, 25);
-		Assert.Equal(1, Prefs.GetInt("Tilt"));
-		Host.Frame();
 		Assert.True(Play.Drawn("tiltIcon"));
+		Play.Click(50, 25);
+		Assert.Equal(1, Prefs.GetInt("TiltMode"));
+		Host.Frame();
+		Assert.True(Play.Drawn("touchIcon"));
 		Play.Click(50, 75);
 		Host.Frame();
 		Assert.Equal(string.Concat(System.Linq.Enumerable.Repeat("[|]", 51)), text.text);
