@@ -185,6 +185,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		levelCompleted = false;
 		
 		score = 0;
+		levelTime = 0;
 		shotsFired = 0;
 		shieldHits = 0;
 		scoreString = null;
@@ -193,7 +194,8 @@ public class LevelSelectScreen : MonoBehaviour {
 	}
 	
 	public void LevelCompleted() {
-		// Guard so progress and points are saved only once per completion.
+		// Guard so progress is saved only once per completion; the points are paid when the banner
+		// starts (OnGUI).
 		if(levelCompleted) return;
 		
 		levelCompleted = true;
@@ -203,7 +205,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		
 		levelAlpha = 0f;
 		
-		PlayerPrefs.SetInt("Points",PlayerPrefs.GetInt("Points")+score);
+		score = Mathf.RoundToInt( levelTime*10 - shieldHits*50 - shotsFired );
 
 		scoreString = "Fired : " + shotsFired + " Hit : " + shieldHits + " Score: ";
 		// The division is integer division before the cast, so scores under 200 give 0. A score of
@@ -262,6 +264,8 @@ public class LevelSelectScreen : MonoBehaviour {
 				score = Mathf.RoundToInt( levelTime*10 - shieldHits*50 - shotsFired );
 			}
 			else {
+				if(levelPostTimer <= 0)
+					PlayerPrefs.SetInt("Points",PlayerPrefs.GetInt("Points")+score);
 				levelPostTimer += Time.deltaTime;
 			
 				if(levelPostTimer < 2f) {
@@ -336,6 +340,7 @@ public class LevelSelectScreen : MonoBehaviour {
 					if(!gm.IsPlaying()) {
 						levelCompleted = false;
 						score = 0;
+						levelTime = 0;
 						shotsFired = 0;
 						shieldHits = 0;
 						SetPositionX(this.gameObject, 0);
@@ -361,6 +366,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		levelCompleted = false;
 		levelPostTimer = 0;
 		score = 0;
+		levelTime = 0;
 		shieldHits = 0;
 		shotsFired = 0;
 	}
@@ -372,6 +378,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		levelCompleted = false;
 		levelPostTimer = 0;
 		score = 0;
+		levelTime = 0;
 		shieldHits = 0;
 		shotsFired = 0;
 		

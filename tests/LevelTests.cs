@@ -36,11 +36,19 @@ public class LevelTests
 		Host.Frames(70);
 		Assert.True(Play.Drawn("completeLabel"));
 		Assert.True(Play.Drawn("number1"));
+		// The banner and the points get the level's score: ten a second, less the shots.
+		Assert.InRange(levels.score, 30, 80);
+		Assert.Equal(levels.score, Prefs.GetInt("Points"));
+		Assert.Contains(Host.Draws, d => d.content == "\"Fired : 0 Hit : 0 Score: " + levels.score + "\"");
 		Host.Frames(100);
 		Play.Click(480, 320);
 		Host.Frames(90);
 		Assert.Equal(1, levels.CurrWorld.currLevelIndex);
 		Assert.False(levels.IsLevelComplete());
+		// The next level's time starts from zero.
+		WaitForCompletion(levels);
+		Host.Frames(70);
+		Assert.InRange(levels.score, 30, 80);
 	}
 
 	[Fact]
