@@ -178,11 +178,16 @@ public class TutorialManager : MonoBehaviour
 				
 				PlayerPrefs.SetInt("TutorialOn",0);
 			}
-			// Both requests are cleared before Setup so neither fires again on the fresh run.
+			// Both requests are cleared before Setup so neither fires again on the fresh run. The
+			// round is reset first, as continue does, and the theme from before the tutorial stays
+			// the one to return to, where Setup would save the tutorial itself.
 			if(PlayerPrefs.GetInt("RestartTutorial") == 1){
 				PlayerPrefs.SetInt("RestartTutorial", 0);
 				PlayerPrefs.SetInt("ContinueTutorial", 0);
+				string previousTheme = PlayerPrefs.GetString("PreviousTheme");
+				gm.Reset();
 				Setup();
+				PlayerPrefs.SetString("PreviousTheme", previousTheme);
 			}
 		}else{
             for(var k=0; k<failMessages.Length; k++){

@@ -61,9 +61,10 @@ public class TutorialTests
 	public void AFailedTutorialOffersContinueRestartAndExit()
 	{
 		var tutorial = ForcedTutorial();
-		Play.DropBallOnCannon();
+		var ball = Play.DropBallOnCannon();
 		Assert.True(Play.Until(() => tutorial.failMessages[1].fadeAlpha >= 0.7f, 120));
 		Assert.Equal(1, Prefs.GetInt("HasFailed"));
+		ball.SetActive(false);
 		Prefs.SetInt("Tutorial", 3);
 		Play.Click(280, 320);
 		Host.Frame();
@@ -71,16 +72,25 @@ public class TutorialTests
 		Assert.True(Play.Manager<GameManager>().IsPlaying());
 		Play.Manager<GameManager>().SetGameOver();
 		Assert.True(Play.Until(() => tutorial.failMessages[3].fadeAlpha >= 0.7f, 120));
+		// Restart: the controls menu again, and a step starts after Touch and Go.
 		Play.Click(680, 320);
 		Host.Frame();
 		Assert.Equal(1, Prefs.GetInt("TutorialSelect"));
 		Assert.Equal(0, Prefs.GetInt("Tutorial"));
+		Assert.True(Play.Manager<GameManager>().IsPlaying());
+		Host.Frames(30);
+		Assert.True(Play.Until(() => !Play.Drawn("failed"), 90));
+		Play.Click(640, 320);
+		Host.Frames(30);
+		Play.Click(480, 480);
+		Assert.True(Play.Until(() => tutorial.currMessage.text == "Touch: shoot the ball", 5));
 		Play.Manager<GameManager>().SetGameOver();
 		Assert.True(Play.Until(() => tutorial.failMessages[2].fadeAlpha >= 0.7f, 120));
 		Play.Click(480, 320);
 		Host.Frame();
 		Assert.Equal(0, Prefs.GetInt("TutorialOn"));
 		Assert.False(Play.Manager<GameManager>().IsGameOver());
+		Assert.Equal("etherVision", Prefs.GetString("CurrentTheme"));
 	}
 
 	[Fact]
