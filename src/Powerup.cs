@@ -184,8 +184,8 @@ public class Powerup : MonoBehaviour
 		}
 
 		// Hides the crate once its effect is done and the fade has ended, or once it falls below
-		// 1.2 screen heights; the position and icon state are reset for reuse.
-		if( currentPowerup.isFinished() && shardAlpha <= 0 || gameObject.transform.position.y < -Screen.height*1.2f || currentPowerup == null )
+		// 1.2 screen heights unbroken; the position and icon state are reset for reuse.
+		if( currentPowerup.isFinished() && shardAlpha <= 0 || !sharded && gameObject.transform.position.y < -Screen.height*1.2f || currentPowerup == null )
 		{
 			shardAlpha = 0;
 			Vector3 position = gameObject.transform.position;

@@ -28,6 +28,8 @@ public class PowerupTests
 		Assert.True(Play.Until(() => hits < 3 ? cracks.material.mainTexture.name == "crack" + hits : crate.transform.position.z > 1000));
 		Host.Let("Fire");
 		Host.Release();
+		// Once broken, the crate falls on out of sight while its power-up runs.
+		if (hits == 3) crate.rigidbody.WakeUp();
 	}
 
 	[Fact]
