@@ -126,11 +126,10 @@ public class ShieldAndTurretTests
 		Assert.Equal(240, layers[0].shield.transform.localScale.x, 0);
 		Assert.Equal(320, layers[1].shield.transform.localScale.x, 0);
 		Assert.Equal(-1, layers[1].shield.rigidbody.angularVelocity.z);
-		var ball = (GameObject)Object.Instantiate(Play.Manager<GameManager>().GetSpawner().objects[0].spawn.@object, layers[1].shield.transform.position + new Vector3(0, 200, 0), Quaternion.identity);
-		ball.transform.localScale = new Vector3(60, 60, 60);
-		ball.rigidbody.mass = 6;
+		var ball = Play.Manager<GameManager>().GetSpawner().objects[0].SpawnPrecise(0, 0, 0.5f, 0.5f);
+		ball.transform.position = layers[1].shield.transform.position + new Vector3(0, 220, 0);
 		ball.rigidbody.useGravity = false;
-		ball.rigidbody.velocity = new Vector3(0, -200, 0);
+		ball.rigidbody.velocity = new Vector3(0, -700, 0);
 		Host.Frames(4);
 		Assert.True(ball.rigidbody.velocity.y > 0);
 		Host.Frames(30);
