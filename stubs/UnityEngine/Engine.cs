@@ -251,7 +251,6 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.realtimeSinceStartup += FrameTime;
-			StartPending();
 			float dt = FrameTime * Time.timeScale;
 			fixedAccumulator += dt;
 			for (int steps = 0; fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0; steps++)
