@@ -97,7 +97,10 @@ public static class GameScene
 		var loadingSpawner = SpawnSystem("LoadingSpawner", new Vector3(0, -60, 0), Spawn(ball, "Ball", 10, 3));
 		var tutorialBall = Ball("TutorialBall");
 		var tutorialBallScript = tutorialBall.AddComponent<TutorialBall>();
-		tutorialBallScript.transitTime = 0;
+		// It waits near the top, comes down over three seconds and holds above the cannon.
+		tutorialBallScript.startPosition = new Vector3(0, 560, 10);
+		tutorialBallScript.endPosition = new Vector3(0, -200, 10);
+		tutorialBallScript.transitTime = 3;
 		var tutorialSpawner = SpawnSystem("TutorialSpawner", new Vector3(0, -40, 0), Spawn(tutorialBall, "TutorialBall", 10, 1));
 		var classicSpawner = ClassicSpawner(ball);
 		var bubblegumSpawner = SpawnSystem("BubblegumSpawner", new Vector3(0, -80, 0), Spawn(ball, "Ball", 10, 5));

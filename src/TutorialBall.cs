@@ -33,6 +33,18 @@ public class TutorialBall : MonoBehaviour {
 		return !(lifeTime < transitTime);
 	}
 	
+	/// <summary>
+	/// Until it is hit the ball does not fall: it waits at startPosition while paused, then travels
+	/// to endPosition over transitTime and holds there.
+	/// </summary>
+	public virtual void Update ()
+    {
+		if(wasHit) return;
+		if(!pause) lifeTime += Time.deltaTime;
+		transform.position = Vector3.Lerp(startPosition, endPosition, lifeTime / transitTime);
+		rigidbody.velocity = Vector3.zero;
+	}
+	
 	public virtual void  OnDisable ()
     {
 		// Resets all state so the ball can be reused when it is enabled again.

@@ -11,7 +11,9 @@ public class TutorialTests
 		Assert.Equal(1, Prefs.GetInt("TutorialOn"));
 		Assert.Equal("tutorial", Prefs.GetString("CurrentTheme"));
 		Assert.Equal(2, Prefs.GetInt("TiltMode"));
-		Host.Frames(40);
+		// Ten seconds over the choice: the tutorial ball waits at the top, and nothing fails.
+		Host.Frames(300);
+		Assert.False(Play.Manager<GameManager>().IsGameOver());
 		var tutorial = Play.Manager<TutorialManager>();
 		// Go does nothing until a control is chosen.
 		Play.Click(480, 480);
@@ -23,15 +25,6 @@ public class TutorialTests
 		return tutorial;
 	}
 
-	static GameObject HeldBall()
-	{
-		var ball = GameObject.Find("TutorialBall") ?? Play.Manager<GameManager>().GetSpawner().objects[0].SpawnAnObject();
-		ball.transform.position = new Vector3(0, -350, 10);
-		ball.rigidbody.useGravity = false;
-		ball.rigidbody.velocity = Vector3.zero;
-		return ball;
-	}
-
 	[Fact]
 	public void TheTutorialStepsOnAsTheBallIsHitThenSurvivesAndReturnsToThePreviousTheme()
 	{
@@ -39,8 +32,12 @@ public class TutorialTests
 		Assert.True(tutorial.tiltTouchChosen);
 		Assert.Equal(0, Prefs.GetInt("ForceTutorial"));
 		Assert.Equal("Touch: shoot the ball", tutorial.currMessage.text);
-		Assert.True(Play.Until(() => Prefs.GetInt("BlockCannon") == 2, 5));
-		HeldBall();
+		// The ball comes down and holds above the cannon; the step waits for a shot.
+		var ball = GameObject.Find("TutorialBall").GetComponent<TutorialBall>();
+		Host.Frames(150);
+		Assert.Equal(ball.endPosition, ball.transform.position);
+		Assert.Equal(2, Prefs.GetInt("BlockCannon"));
+		Assert.Equal("Touch: shoot the ball", tutorial.currMessage.text);
 		Host.Touch(480, 600);
 		Host.Hold("Fire");
 		Assert.True(Play.Until(() => tutorial.currMessage.text == "Well done!", 200));
@@ -61,7 +58,9 @@ public class TutorialTests
 	public void AFailedTutorialOffersContinueRestartAndExit()
 	{
 		var tutorial = ForcedTutorial();
+		// A tutorial ball that was hit falls like any ball.
 		var ball = Play.DropBallOnCannon();
+		ball.GetComponent<TutorialBall>().wasHit = true;
 		Assert.True(Play.Until(() => tutorial.failMessages[1].fadeAlpha >= 0.7f, 120));
 		Assert.Equal(1, Prefs.GetInt("HasFailed"));
 		ball.SetActive(false);
