@@ -13,6 +13,7 @@ public class Powerup_TimeDilation : Powerup_Base
 	public float overlayAlpha;
 	private GameObject fg;
 	private MainMenu mainMenu;
+	private GunScript gunScript;
 	public Powerup_TimeDilation()
 	{
 		dilationScale = 0.25f;
@@ -22,7 +23,8 @@ public class Powerup_TimeDilation : Powerup_Base
 
 	public override void Action()
 	{
-		(GameObject.Find("Gun").GetComponent("GunScript") as GunScript).ToggleTimeDilation();
+		gunScript = GameObject.Find("Gun").GetComponent("GunScript") as GunScript;
+		gunScript.ToggleTimeDilation();
 		wasTriggered = true;
 		// Only sets the timescale target; Update eases the actual Time.timeScale down toward it.
 		mainMenu.SetTimeScale(dilationScale);
@@ -100,7 +102,8 @@ public class Powerup_TimeDilation : Powerup_Base
 					if( Time.timeScale >= 1 )
 					{
 						dilationTimer = 0;
-						(GameObject.Find("Gun").GetComponent("GunScript") as GunScript).ToggleTimeDilation();
+						// The Gun is switched off once the round ends, so the gun found in Action is the one toggled back.
+						gunScript.ToggleTimeDilation();
 						alpha = (0);
 						color = fg.renderer.material.color;
 						color.a = alpha;

@@ -112,6 +112,21 @@ public class PowerupTests
 		Host.Frame();
 		Assert.False(GameObject.Find("Gun").GetComponent<GunScript>().timeDilation);
 	}
+
+	[Fact]
+	public void ADilationThatOutlastsTheRoundStillGivesTheGunItsNormalFireBack()
+	{
+		var crate = Crate(4);
+		var gun = GameObject.Find("Gun").GetComponent<GunScript>();
+		Shoot();
+		Play.Manager<GameManager>().SetGameOver();
+		Assert.True(Play.Until(() => !gun.gameObject.activeInHierarchy, 300));
+		var log = new System.Text.StringBuilder();
+		Host.Output = line => log.AppendLine(line);
+		Assert.True(Play.Until(() => !crate.gameObject.activeSelf, 1500));
+		Assert.False(gun.timeDilation);
+		Assert.DoesNotContain("Exception", log.ToString());
+	}
 }
 
 public class ShieldAndTurretTests
