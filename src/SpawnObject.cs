@@ -570,7 +570,7 @@ public class SpawnObject
                     {
                         if (o.GetComponent("Accelerate") == null)
                             o.AddComponent("Accelerate");
-                        (o.GetComponent("Accelerate") as Accelerate).SetAcceleration(physics.AdditionalAcceleration * (1 + difficultyScale * physics.ScaleSpeed * pixelRatio));
+                        (o.GetComponent("Accelerate") as Accelerate).SetAcceleration(physics.AdditionalAcceleration * pixelRatio * (1 + difficultyScale * physics.ScaleSpeed));
                     }
                     else if (o.GetComponent("Accelerate") != null)
                         (o.GetComponent("Accelerate") as Accelerate).SetAcceleration(Vector3.zero);

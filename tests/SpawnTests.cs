@@ -25,7 +25,8 @@ public class SpawnTests
 		var spawner = Classic();
 		var o = spawner.objects;
 		var diver = Spawned(o[2]);
-		Assert.NotNull(diver.GetComponent<Accelerate>());
+		// Its extra acceleration, (0, -20), is scaled to the screen as the gravity is.
+		Assert.Equal(new Vector3(0, -20 * GameManager.pixelRatio(), 0), diver.GetComponent<Accelerate>().Acceleration);
 		Assert.NotNull(diver.GetComponent<DiveBomb>());
 		Assert.NotNull(diver.GetComponent<Clumping>());
 		var fader = Spawned(o[3]);
