@@ -346,6 +346,9 @@ public static class GameScene
 		objects[0].spawn.partners = new[] { 1 };
 		objects[0].physics = new PhysicsSettings { NonUpward = true, minAngularVelocity = 1 };
 		objects[1].physics = new PhysicsSettings { MovementBias = new Vector2(0.5f, 0) };
+		// The moon is large and comes down over the cannon: a moon that is not pushed away lands on it.
+		objects[1].spawn.PositionOffset = 0.1f;
+		objects[1].spawn.ScaleModifier = 1;
 		objects[1].spawn.postSpawn = new PostSpawn { @object = 0, chance = 0.5f };
 		objects[1].spawn.preDelay = 1;
 		objects[2].physics = new PhysicsSettings { AdditionalAcceleration = new Vector2(0, -20), diveBomb = new DiveBombObj { DiveAcceleration = new Vector2(0, -80), NormalColor = Color.white, ActiveColor = new Color(1, 0, 0) }, Clumping = new ClumpingSettings { Clumps = true } };
@@ -444,6 +447,9 @@ public static class GameScene
 	static GameObject Crate()
 	{
 		var crate = Body("Crate", true, "Default");
+		// It floats down at a steady speed (gravity over drag), and a shot nudges it rather than throws it.
+		crate.rigidbody.drag = 2;
+		crate.rigidbody.mass = 50;
 		var powerup = crate.AddComponent<Powerup>();
 		powerup.cracks = new[] { Tex("crack0", 64, 64), Tex("crack1", 64, 64), Tex("crack2", 64, 64) };
 		powerup.shardVelocity = 0.5f;

@@ -87,19 +87,43 @@ public class ContactKillTests
 		Host.Frames(20);
 	}
 
+	/// <summary>The classic spawner's moon, spawned as it spawns it.</summary>
+	static GameObject SpawnAMoon()
+	{
+		var spawner = GameObject.Find("ClassicSpawner").GetComponent<SpawnSystem>().spawner;
+		spawner.Setup();
+		spawner.objects[1].Spawn();
+		return GameObject.Find("Moon");
+	}
+
 	[Fact]
-	public void MoonKillsAreCountedAndTheWarningSetAfterTheSecond()
+	public void AMoonThatIsNotPushedAwayLandsOnTheCannonAndTheWarningIsSetAfterTheSecond()
 	{
 		Play.Round();
-		HitTheCannonWith("Moon");
-		Assert.Equal(1, Prefs.GetInt("KilledByMoon"));
-		Assert.Equal(0, Prefs.GetInt("ShowMoonWarning"));
-		Play.Manager<GameManager>().Reset();
-		Play.Manager<GameManager>().Play();
-		Host.Frames(90);
-		HitTheCannonWith("Moon");
-		Assert.Equal(2, Prefs.GetInt("KilledByMoon"));
-		Assert.Equal(1, Prefs.GetInt("ShowMoonWarning"));
+		for (int kill = 1; kill <= 2; kill++)
+		{
+			var moon = SpawnAMoon();
+			Assert.True(Play.Until(() => Play.Manager<GameManager>().IsGameOver(), 300));
+			Assert.Equal(kill, Prefs.GetInt("KilledByMoon"));
+			Assert.Equal(kill - 1, Prefs.GetInt("ShowMoonWarning"));
+			// It falls on out of sight after the round; a new round starts.
+			Assert.True(Play.Until(() => !moon.activeSelf, 300));
+			Play.Manager<GameManager>().Reset();
+			Play.Manager<GameManager>().Play();
+			Host.Frames(90);
+		}
+		Assert.Equal(0, Prefs.GetInt("MoonDestroyed"));
+	}
+
+	[Fact]
+	public void AMoonPushedOffByShotsIsCountedAsDestroyed()
+	{
+		Play.Round();
+		SpawnAMoon();
+		Host.Touch(Screen.width / 2f, 600);
+		Host.Hold("Fire");
+		Assert.True(Play.Until(() => Prefs.GetInt("MoonDestroyed") == 1, 600));
+		Assert.False(Play.Manager<GameManager>().IsGameOver());
 	}
 
 	[Fact]

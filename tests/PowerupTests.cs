@@ -33,26 +33,41 @@ public class PowerupTests
 	}
 
 	[Fact]
-	public void ACrateFallsInTheBubblegumThemeCracksWithEachHitAndBreaksIntoItsPowerup()
+	public void ACrateFloatsDownInTheBubblegumThemeCracksWithEachHitAndBreaksOnScreenIntoItsPowerup()
 	{
 		Play.Round();
 		var system = Play.Manager<PowerupSystem>();
-		for (int i = 0; i < 300 && !system.powerupObj.activeSelf; i++) Host.Frame();
-		Assert.True(system.powerupObj.activeSelf);
-		var crate = system.powerupObj.GetComponent<Powerup>();
-		system.powerupObj.transform.position = new Vector3(0, -350, 1);
-		system.powerupObj.rigidbody.Sleep();
-		Shoot(1);
-		Shoot(2);
-		Shoot();
-		var shards = system.powerupObj.transform.Cast<Transform>().Where(t => t.name == "Shard").ToList();
+		var crate = system.powerupObj;
+		Assert.True(Play.Until(() => crate.activeSelf, 300));
+		var cracks = crate.transform.Cast<Transform>().First(t => t.name == "Cracks").renderer;
+		// The stream aimed across the crate's way down: each hit cracks it, and it breaks where it can be seen.
+		var seen = new System.Collections.Generic.List<string>();
+		Host.Hold("Fire");
+		for (int i = 0; i < 600 && crate.transform.position.z < 1000; i++)
+		{
+			Host.Touch(crate.transform.position.x / 2 + Screen.width / 2f, Screen.height / 2f);
+			Host.Frame();
+			if (!seen.Contains(cracks.material.mainTexture.name)) seen.Add(cracks.material.mainTexture.name);
+		}
+		Host.Let("Fire");
+		Host.Release();
+		Assert.Equal(new[] { "crack0", "crack1", "crack2" }, seen);
+		Assert.InRange(crate.transform.position.y, -Screen.height, Screen.height);
+		var shards = crate.transform.Cast<Transform>().Where(t => t.name == "Shard").ToList();
 		var broken = shards.Select(s => s.position).ToList();
 		Host.Frames(10);
 		// The shards fly apart and fade where they can be seen.
 		Assert.All(shards, s => Assert.True(s.renderer.isVisible && s.renderer.material.color.a is > 0 and < 1));
 		Assert.All(shards.Zip(broken), p => Assert.InRange((p.First.position - p.Second).magnitude, 10, 200));
-		Host.Frames(40);
-		Assert.False(system.powerupObj.activeSelf);
+		// The next round's crate, the same object, floats down on screen too.
+		Assert.True(Play.Until(() => !crate.activeSelf, 1500));
+		Play.Manager<GameManager>().SetGameOver();
+		Play.Manager<GameManager>().Reset();
+		Play.Manager<GameManager>().Play();
+		Assert.True(Play.Until(() => crate.activeSelf && crate.transform.position.y < Screen.height / 2f, 900));
+		Host.Frames(30);
+		Assert.True(crate.activeSelf);
+		Assert.InRange(crate.transform.position.y, -Screen.height, Screen.height);
 	}
 
 	[Fact]

@@ -24,6 +24,7 @@ public class SpawnTests
 	{
 		var spawner = Classic();
 		var o = spawner.objects;
+		Assert.Equal(new Vector2(0.5f, 0), Spawned(o[1]).GetComponent<MovementBias>().bias);
 		var diver = Spawned(o[2]);
 		// Its extra acceleration, (0, -20), is scaled to the screen as the gravity is.
 		Assert.Equal(new Vector3(0, -20 * GameManager.pixelRatio(), 0), diver.GetComponent<Accelerate>().Acceleration);
@@ -39,7 +40,6 @@ public class SpawnTests
 		Host.Frame();
 		// The Riser's ignore leaves the other balls' contacts on.
 		Assert.False(Physics.GetIgnoreLayerCollision(0, 0));
-		Assert.Equal(new Vector2(0.5f, 0), Spawned(o[1]).GetComponent<MovementBias>().bias);
 		o[0].spawn.Formation = false;
 		var ball = Spawned(o[0]);
 		Assert.NotNull(ball.GetComponent<NoUpward>());
