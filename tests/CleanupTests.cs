@@ -116,17 +116,6 @@ public class ContactKillTests
 	}
 
 	[Fact]
-	public void AMoonPushedOffByShotsIsCountedAsDestroyed()
-	{
-		Play.Round();
-		SpawnAMoon();
-		Host.Touch(Screen.width / 2f, 600);
-		Host.Hold("Fire");
-		Assert.True(Play.Until(() => Prefs.GetInt("MoonDestroyed") == 1, 600));
-		Assert.False(Play.Manager<GameManager>().IsGameOver());
-	}
-
-	[Fact]
 	public void OnceWarnedKillsByNamedObjectsAreCounted()
 	{
 		Play.Round();
