@@ -34,12 +34,12 @@ public class TutorialBall : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Until it is hit the ball does not fall: it waits at startPosition while paused, then travels
-	/// to endPosition over transitTime and holds there.
+	/// Until it is hit, and while the tutorial is on, the ball does not fall: it waits at startPosition
+	/// while paused, then travels to endPosition over transitTime and holds there.
 	/// </summary>
 	public virtual void Update ()
     {
-		if(wasHit) return;
+		if(wasHit || PreviewLabs.PlayerPrefs.GetInt("TutorialOn") == 0) return;
 		if(!pause) lifeTime += Time.deltaTime;
 		transform.position = Vector3.Lerp(startPosition, endPosition, lifeTime / transitTime);
 		rigidbody.velocity = Vector3.zero;

@@ -55,6 +55,22 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void ATutorialLeftFromThePauseMenuLeavesNoBallHeldOnTheMainMenu()
+	{
+		ForcedTutorial();
+		var ball = GameObject.Find("TutorialBall");
+		Host.Frames(120);
+		Assert.Equal(ball.GetComponent<TutorialBall>().endPosition, ball.transform.position);
+		Play.Click(38, 38);
+		Host.Frames(60);
+		Play.Click(920, 595);
+		Host.Frames(300);
+		Assert.Equal(0, Prefs.GetInt("TutorialOn"));
+		Assert.True(Play.Drawn("play"));
+		Assert.True(ball.transform.position.y < -Screen.height, ball.transform.position.ToString());
+	}
+
+	[Fact]
 	public void AFailedTutorialOffersContinueRestartAndExit()
 	{
 		var tutorial = ForcedTutorial();
