@@ -489,7 +489,7 @@ public static class GameScene
 		contact.ObjNames = new[] { "Ball", "Diver" };
 		var shield = cannon.AddComponent<ShieldScript>();
 		shield.ShieldComponent = Body("ShieldPiece", true, "Shield", false);
-		shield.ShieldComponent.rigidbody.mass = 1000;
+		shield.ShieldComponent.rigidbody.constraints = RigidbodyConstraints.FreezePosition;
 		shield.shields = new[] { new ShieldLayer { MaxRadius = 60, rotation = 1 }, new ShieldLayer { MaxRadius = 80, rotation = -1 } };
 		return cannon;
 	}

@@ -156,6 +156,7 @@ public class ShieldAndTurretTests
 		Assert.Equal(240, layers[0].shield.transform.localScale.x, 0);
 		Assert.Equal(320, layers[1].shield.transform.localScale.x, 0);
 		Assert.Equal(-1, layers[1].shield.rigidbody.angularVelocity.z);
+		var placed = layers[1].shield.transform.position;
 		var ball = Play.Manager<GameManager>().GetSpawner().objects[0].SpawnPrecise(0, 0, 0.5f, 0.5f);
 		ball.transform.position = layers[1].shield.transform.position + new Vector3(0, 220, 0);
 		ball.rigidbody.useGravity = false;
@@ -165,6 +166,8 @@ public class ShieldAndTurretTests
 		Host.Frames(30);
 		Assert.Equal(240, layers[0].shield.transform.localScale.x, 0);
 		Assert.InRange(layers[1].shield.transform.localScale.x, 200, 260);
+		// The layer keeps its place round the cannon.
+		Assert.Equal(placed, layers[1].shield.transform.position);
 		gun.TurnOff();
 		Host.Frames(150);
 		Assert.False(layers[0].shield.activeSelf);

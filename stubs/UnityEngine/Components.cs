@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum RigidbodyConstraints { None = 0, FreezeRotationZ = 64 }
+	public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotationZ = 64 }
 	public enum PhysicMaterialCombine { Average, Minimum, Multiply, Maximum }
 
 	public class Rigidbody : Component

@@ -46,14 +46,14 @@ namespace UnityEngine
 
 		internal static void Reset() { ignored.Clear(); touching.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
-		/// <summary>One fixed step: gravity and motion for awake bodies, then contact messages.</summary>
+		/// <summary>One fixed step: gravity and motion for awake bodies (not moved while their position is frozen), then contact messages.</summary>
 		internal static void Step(float dt)
 		{
 			foreach (var body in Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.rigidbody).Where(b => b != null && !b.sleeping).ToList())
 			{
 				if (body.useGravity) body.velocity += gravity * dt;
 				if (body.drag > 0) body.velocity *= Mathf.Clamp01(1 - body.drag * dt);
-				body.transform.position += body.velocity * dt;
+				if (!Frozen(body)) body.transform.position += body.velocity * dt;
 				if ((body.constraints & RigidbodyConstraints.FreezeRotationZ) == 0 && body.angularVelocity.z != 0)
 					body.transform.rotation = Quaternion.Euler(0, 0, body.angularVelocity.z * dt * Mathf.Rad2Deg) * body.transform.rotation;
 			}
@@ -87,7 +87,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>The response when two colliders meet: velocities along the normal in the plane of play
-		/// exchanged by mass, with the combined bounciness; a collider without an awake body does not move.</summary>
+		/// exchanged by mass, with the combined bounciness; a collider without an awake body, or whose body's
+		/// position is frozen, does not move.</summary>
 		static void Bounce(Collider a, Collider b)
 		{
 			Rigidbody ra = Movable(a), rb = Movable(b);
@@ -101,7 +102,8 @@ namespace UnityEngine
 			if (rb) rb.velocity += normal * (change * (1 - shareA));
 		}
 
-		static Rigidbody Movable(Collider c) => c.rigidbody != null && !c.rigidbody.sleeping ? c.rigidbody : null;
+		static Rigidbody Movable(Collider c) => c.rigidbody != null && !c.rigidbody.sleeping && !Frozen(c.rigidbody) ? c.rigidbody : null;
+		static bool Frozen(Rigidbody body) => (body.constraints & RigidbodyConstraints.FreezePosition) != 0;
 
 		/// <summary>The two materials' bounciness, combined by the mode of higher priority.</summary>
 		static float Bounciness(PhysicMaterial a, PhysicMaterial b) => (PhysicMaterialCombine)System.Math.Max((int)a.bounceCombine, (int)b.bounceCombine) switch
