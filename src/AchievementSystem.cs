@@ -142,8 +142,8 @@ public class AchievementSystem {
 				// Only one achievement is updated per frame. With N achievements, each one is
 				// checked every N frames.
 				if(currAchievement >= numAchievements) { currAchievement = 0; }
-				// If the list is empty, index 0 is still read here.
-				if(achievements[currAchievement] != null) {
+				// An empty list has nothing to check.
+				if(numAchievements > 0 && achievements[currAchievement] != null) {
 				
 					// This is true when playing, or when not playing and the achievement is marked
 					// constant.
@@ -157,7 +157,7 @@ public class AchievementSystem {
 		
 		// Clearing happens after this frame's update. clearFlag is never reset, so the list is
 		// emptied every frame from then on.
-		if(clearFlag) { achievements.Clear(); }
+		if(clearFlag) { achievements.Clear(); numAchievements = 0; }
 				
 		currentTime = _time;
 		currentScore = _score;
@@ -232,7 +232,7 @@ public class AchievementSystem {
 		int num = achievements.length;
 		for(i = 0; i < num; i++) {
 			
-			if((achievements[i] as Achievement).onGameOver) { (achievements[i] as Achievement).CheckAchievement(); }
+			if(achievements[i] != null && (achievements[i] as Achievement).onGameOver) { (achievements[i] as Achievement).CheckAchievement(); }
 		}
 	
 		int roundTime;

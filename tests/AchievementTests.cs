@@ -61,6 +61,17 @@ public class AchievementTests
 	}
 
 	[Fact]
+	public void ClearedAchievementsAreCheckedNoMore()
+	{
+		Playing(true).ClearAchievements();
+		Host.Frames(2);
+		Prefs.SetInt("GamesPlayed", 2);
+		Host.Frames(10);
+		Assert.False(Play.Called("OpenFeint.SubmitAchievement"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void PartialProgressAddsUpToTheAchievement()
 	{
 		Playing(true);
