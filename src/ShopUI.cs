@@ -92,12 +92,12 @@ public class ShopUI : MonoBehaviour
 	}
 	
     /// <summary>
-    /// Open state is persisted under "ShopMenu" and flipped between 0 and 1; menuOn is read back
+    /// Open state is persisted under "ShopMenu", the opposite of menuOn; menuOn is read back
     /// from the stored value.
     /// </summary>
     public virtual void ToggleMenu()
     {
-        PreviewLabs.PlayerPrefs.SetInt("ShopMenu", (PreviewLabs.PlayerPrefs.GetInt("ShopMenu") == 0) ? 1 : 0);
+        PreviewLabs.PlayerPrefs.SetInt("ShopMenu", menuOn ? 0 : 1);
         menuOn = PreviewLabs.PlayerPrefs.GetInt("ShopMenu") == 1;
     }
     public virtual void OnGUI()
@@ -175,9 +175,9 @@ public class ShopUI : MonoBehaviour
             var y = 0;
             for (i = 0; i < this.numCannons && i < cannons.Length; i++)
             {
-                // Modulo by cannons.Length lets the visible window wrap around the end of the
-                // array.
-                y = (i + cannonOffset) % cannons.Length;
+                // Modulo by cannons.Length lets the visible window wrap around either end of the
+                // array; a step back this frame leaves cannonOffset at -1 until the next wrap.
+                y = (i + cannonOffset + cannons.Length) % cannons.Length;
                 // Normalises each gun image to a 128-pixel width regardless of its source size.
                 float newScale = (128f / cannons[y].image.width);
                 // numCannons/2 is integer division, so with 5 cannons slots run -2..2 around the

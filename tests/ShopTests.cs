@@ -40,6 +40,10 @@ public class ShopTests
 		Host.Release();
 		Host.Frames(30);
 		Assert.NotEqual(before, shop.cannonOffset);
+		// Back past the first cannon.
+		for (int x = 400; x < 800; x += 20) { Host.Touch(x, 300); Host.Frame(); }
+		Host.Release();
+		Assert.Empty(Host.Errors);
 		Play.Click(680, 570);
 		Assert.True(shop.themeMode && !shop.cannonMode);
 		Play.Click(740, 570);
