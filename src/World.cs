@@ -50,9 +50,7 @@ public class World
         {
 			if(StartingLevel >= Levels.length)
 				StartingLevel = 0;
-			// This reads the level at currLevelIndex before it is set to StartingLevel on the next
-			// line.
-			this.currLevel = ((this.Levels[this.currLevelIndex] as GameObject).GetComponent("LevelScript") as LevelScript).level;
+			this.currLevel = ((this.Levels[this.StartingLevel] as GameObject).GetComponent("LevelScript") as LevelScript).level;
             currLevelIndex = StartingLevel;
         }
 
@@ -163,8 +161,7 @@ public class World
 
 
     /// <summary>
-    /// Same as Draw but shifted one screen width right; here clicks are not blocked by the dimmed
-    /// state or the shop menu.
+    /// Same as Draw but shifted one screen width right.
     /// </summary>
     public virtual int DrawSecondary (Texture2D button, float ButtonPadding, GUIStyle skin, float Offset)
 	{
@@ -191,7 +188,7 @@ public class World
             buttonXOffset = (int)((Screen.width - 5.5f * buttonSize)/2.0f);
             
 			int i = 0;
-			while(i < this.Levels.length)
+			while(i < this.Levels.length && PlayerPrefs.GetInt("ShopMenu") == 0)
 			{
                 if(PlayerPrefs.GetInt("World" + themeIndex + "Level") < i && !enabled)
                 {
@@ -202,7 +199,7 @@ public class World
 
                 R = new Rect(buttonXOffset + (i % 5) * buttonSize + Screen.width + Offset*pixelRatio, buttonYStart * pixelRatio + (i/5) * buttonSize,button.width * pixelRatio,button.height * pixelRatio);
                         
-                if(GUI.Button(R, button, skin))
+                if(GUI.Button(R, button, skin) && !enabled)
 				{
                     Setup();
 					ChangeLevel(i);

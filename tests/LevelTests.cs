@@ -66,6 +66,18 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ALockedLevelOfTheNextWorldIsIgnoredWhileItSlidesIn()
+	{
+		Levels();
+		Prefs.SetInt("World1Level", 0);
+		Host.Touch(600, 300); Host.Frame(); Host.Touch(500, 300); Host.Frame(); Host.Release();
+		Host.Frames(20);
+		var locked = Host.Draws.First(d => d.content == "levelButton" && d.alpha < 1 && d.rect.x > 0);
+		Play.Click(locked.rect.x + locked.rect.width / 2 - 5, locked.rect.y + locked.rect.height / 2);
+		Assert.Equal("ClassicSpawner", Play.Manager<GameManager>().currentSpawnSystem.name);
+	}
+
+	[Fact]
 	public void ShieldHitsAndShotsCountAgainstTheLevelScore()
 	{
 		var levels = Levels();
