@@ -428,7 +428,7 @@ public class LevelSelectScreen : MonoBehaviour {
 			
 			if(Input.GetButtonDown("NextTheme")) {
 				change = true;
-				next = false;
+				next = true;
 			}
 
 				if(Input.touchCount > 0 && !change && !gm.IsPlaying() && !gm.IsGameOver() && PlayerPrefs.GetInt("ShopMenu") == 0 && PlayerPrefs.GetInt("ThemeMenu") == 0) {

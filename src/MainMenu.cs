@@ -832,14 +832,13 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	// same function as DrawLabel but can be centered
 	public virtual void DrawLabelCenter(Texture2D image, float x, float y, float scale) {
 		pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+		if(pixelRatio > 1)
+			pixelRatio = 1;
 		
 		width = image.width * scale * pixelRatio * yModifier;
 		height = image.height * scale * pixelRatio * yModifier;		
 		xPos = (x * pixelRatio) - (width / 2) + (Screen.width / 2);
 		yPos = (y * yModifier * pixelRatio) - (height / 2) + (Screen.height / 2);
-		
-		if(pixelRatio > 1)
-			pixelRatio = 1;
 		
 		GUI.DrawTexture(new Rect(xPos, yPos, width, height), image);
 	}

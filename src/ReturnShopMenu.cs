@@ -62,7 +62,7 @@ public class ReturnShopMenu : MonoBehaviour
 				float i = PreviewLabs.PlayerPrefs.GetInt("Points");
 				// Adds 15 per decimal digit so the icon sits left of the number, e.g. 250 moves it
 				// by 45; a score of 0 adds nothing.
-				while(i > 0.5f)
+				while(i >= 1)
 				{
 					i *= 0.1f;
 					pointsSpace += 15;

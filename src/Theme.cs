@@ -43,9 +43,8 @@ public class Theme : System.IComparable
 	
 	public virtual int CompareTo(object other){
         if(!(other is Theme)){return 0;}
-        // Returns 1 when this placement is higher and 0 otherwise, never -1, so sorting only gives
-        // a consistent order in one direction.
-        return (other as Theme).placement <= placement ? 0: 1;
+        // Orders by placement, lowest first, as ThemeSystem sorts its themes.
+        return placement.CompareTo((other as Theme).placement);
     }
 	
 	public virtual void LoadSpawner(GameManager gm) {

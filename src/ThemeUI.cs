@@ -394,8 +394,8 @@ public class ThemeUI : MonoBehaviour {
 							if(PreviewLabs.PlayerPrefs.GetInt("PirateCheck") == 0) 		PreviewLabs.PlayerPrefs.SetInt("PirateCheck", 1);
 							
 							var unlockExperimentsSplash			= true;
-							// Checks only the first slideNumber slides for the all-unlocked event.
-							for(var j = 0; j < slideNumber; j++) {
+							// Checks every slide for the all-unlocked event.
+							for(var j = 0; j < slides.Length; j++) {
 								if(PreviewLabs.PlayerPrefs.GetInt("ThemeUnlocked" + slides[j].themeName) == 0) {
 									unlockExperimentsSplash		= false;
 									break;	

@@ -40,6 +40,7 @@ public class TimeAchievement : Achievement {
 	public override void Reset() {
 		markedTime				= 0;
 		wasReported				= false;
+		checkedLastFrame		= false;
 	}
 	
 	public override void UpdateTime(float _currentTime, float _currentScore) {

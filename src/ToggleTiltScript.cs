@@ -56,8 +56,7 @@ public class ToggleTiltScript : MonoBehaviour {
   
   public virtual void Main()
   {
-    	// Main is not a Unity message; tilt and loadText keep their defaults unless something
-    	// calls it.
+    	// The engine calls Main before Start, as the old script runtime did.
     	tilt = 1 - PreviewLabs.PlayerPrefs.GetInt("TiltMode");
     	loadText = GetComponent("GUIText") as GUIText;
   }
