@@ -61,11 +61,12 @@ public class Fader : MonoBehaviour
    public virtual void Update ()
    {
       // The collider turns on only once alpha passes fadeLimit, so a half-faded object cannot be
-      // hit.
+      // hit; the body sleeps on unless the fade has already reached full opacity.
       if(renderer.material.color.a > fadeLimit && !this.collider.enabled)
       {
          this.collider.enabled = true;
-         rigidbody.Sleep();
+         if(renderer.material.color.a < 1)
+            rigidbody.Sleep();
       }
       if(renderer.material.color.a < 1)
       {

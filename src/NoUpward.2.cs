@@ -11,7 +11,7 @@ public partial class NoUpward : MonoBehaviour
 	    // value.
 	    if (transform.rigidbody.velocity.y >= 0)
 	    {
-	        transform.rigidbody.velocity = new Vector2(transform.rigidbody.velocity.x, 0);
+	        transform.rigidbody.velocity = new Vector3(transform.rigidbody.velocity.x, 0, transform.rigidbody.velocity.z);
 	    }		
 	}
 }

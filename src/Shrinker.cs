@@ -36,7 +36,9 @@ public class Shrinker : MonoBehaviour
     {
         if (collision.gameObject.name == gameObject.name)
         {
-            bounce = collider.material.bounciness;
+            // A second contact keeps the bounciness saved by the first, which is already zeroed.
+            if (bounce == 0)
+                bounce = collider.material.bounciness;
             tempMaterial = collider.material;
             // Swapping materials forces the collider to hold its own material instance before
             // bounciness is zeroed.
@@ -44,7 +46,9 @@ public class Shrinker : MonoBehaviour
             collider.material = tempMaterial;
             collider.material.bounciness = 0;
             collision.gameObject.collider.material.bounciness = 0;
-            if (collision.gameObject.transform.localScale.x < transform.localScale.x) // take the smaller one's scale
+            // Of two equal ones, the one with the higher instance ID grows.
+            if (collision.gameObject.transform.localScale.x < transform.localScale.x
+                || collision.gameObject.transform.localScale.x == transform.localScale.x && collision.gameObject.GetInstanceID() < gameObject.GetInstanceID()) // take the smaller one's scale
             {
                 scaleFrom = transform.localScale;
                 // Grows by (1-ScaleMult) of the other's width; e.g. ScaleMult 0.8 and a 10-wide

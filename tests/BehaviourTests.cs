@@ -24,7 +24,7 @@ public class BehaviourTests
 		var rocket = Body(-500, 0);
 		rocket.AddComponent<Accelerate>().SetAcceleration(new Vector2(0, 100));
 		var sinker = Body(0, 0);
-		sinker.rigidbody.velocity = new Vector3(10, 50, 0);
+		sinker.rigidbody.velocity = new Vector3(10, 50, 5);
 		sinker.AddComponent<NoUpward>();
 		var biased = Body(500, 0);
 		biased.AddComponent<MovementBias>().SetBias(new Vector2(30, 0));
@@ -32,7 +32,7 @@ public class BehaviourTests
 		Body(560, -95);
 		Host.Frames(60);
 		Assert.InRange(rocket.rigidbody.velocity.y, 195, 205);
-		Assert.Equal(new Vector3(10, 0, 0), sinker.rigidbody.velocity);
+		Assert.Equal(new Vector3(10, 0, 5), sinker.rigidbody.velocity);
 		// The glancing contact leaves about 95; the bias takes some 11 more off as they part.
 		Assert.InRange(biased.rigidbody.velocity.x, 80, 88);
 	}
@@ -69,6 +69,11 @@ public class BehaviourTests
 		// At 30 frames a second the fade lands on exactly 1 in its 15th frame.
 		Host.Frames(6);
 		Assert.Equal(1, fader.renderer.material.color.a);
+		Assert.False(fader.rigidbody.IsSleeping());
+		// With no fade time it is solid and awake from its second frame.
+		fader.SetParameters(0.5f, 0, 0, 0.5f);
+		Host.Frames(3);
+		Assert.True(fader.collider.enabled);
 		Assert.False(fader.rigidbody.IsSleeping());
 	}
 
@@ -128,6 +133,13 @@ public class BehaviourTests
 		Host.Frames(30);
 		Assert.Equal(132, large.transform.localScale.x, 0);
 		Assert.False(small.gameObject.activeSelf);
+		// Of two equal ones, one grows and the other vanishes.
+		var twins = new[] { Body(0, -400, 100, "Twin"), Body(200, -400, 100, "Twin") };
+		foreach (var twin in twins) twin.AddComponent<Shrinker>();
+		twins[1].rigidbody.velocity = new Vector3(-400, 0, 0);
+		Host.Frames(30);
+		Assert.Equal(1, twins.Count(t => t.activeSelf && t.transform.localScale.x > 100));
+		Assert.Equal(1, twins.Count(t => !t.activeSelf));
 	}
 
 	[Fact]

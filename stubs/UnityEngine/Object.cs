@@ -11,7 +11,10 @@ namespace UnityEngine
 	{
 		internal bool destroyed;
 		string objectName;
+		static int instances;
+		readonly int instanceID = ++instances;
 		public virtual string name { get => objectName; set => objectName = value; }
+		public int GetInstanceID() => instanceID;
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 		public static implicit operator bool(Object o) => !IsNull(o);
