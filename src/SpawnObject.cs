@@ -113,7 +113,8 @@ public class SpawnObject
                 Objects[pos].SetActive(true);
                 lastSeek = pos + 1;
                 // The shared material of the template is put back, which undoes colour changes
-                // made on the last use.
+                // made on the last use; the last use's own copy is destroyed.
+                Object.Destroy(Objects[pos].renderer.material);
                 Objects[pos].renderer.material = spawn.@object.renderer.sharedMaterial;
                 return Objects[pos];
             }
@@ -151,17 +152,17 @@ public class SpawnObject
         o.transform.position = new Vector3(x*pixelRatio, y*pixelRatio + Screen.height, spawn.zDepth + Random.value*5);
         // The rigidbody is moved as well so physics agrees with the new transform on the next
         // step.
-        o.rigidbody.MovePosition(new Vector3(x*pixelRatio, y*pixelRatio + Screen.height, spawn.zDepth + Random.value*5)); //NEW
+        if (o.rigidbody != null)
+            o.rigidbody.MovePosition(o.transform.position); //NEW
 
         float xScale = 1;
         float yScale = 1;
 
-        // Only the longer axis is stretched; equal offsets leave the shape uniform. Both branches
-        // read ScaleYOffset.
+        // Only the longer axis is stretched; equal offsets leave the shape uniform.
         if (ScaleXOffset < ScaleYOffset)
             yScale = ScaleYOffset;
         else if (ScaleYOffset < ScaleXOffset)
-            xScale = ScaleYOffset;
+            xScale = ScaleXOffset;
 
         o.transform.localScale = new Vector3(o.transform.localScale.x * xScale, o.transform.localScale.y * yScale, o.transform.localScale.z);
         o.name = spawn.Name + string.Empty; //same name
@@ -455,17 +456,17 @@ public class SpawnObject
                     return;
 
                 o.transform.position = position;
-                o.rigidbody.MovePosition(position); //NEW
+                if (o.rigidbody != null)
+                    o.rigidbody.MovePosition(position); //NEW
                 o.transform.localScale = new Vector3(scale, scale, scale);
 
                 float xScale = 1;
                 float yScale = 1;
 
-                // As in SpawnPrecise, the else branch reads ScaleYOffset for the x axis.
                 if (spawn.ScaleXOffset < spawn.ScaleYOffset)
                     yScale = 1 - Random.value * spawn.ScaleYOffset;
                 else if (spawn.ScaleYOffset < spawn.ScaleXOffset)
-                    xScale = 1 - Random.value * spawn.ScaleYOffset;
+                    xScale = 1 - Random.value * spawn.ScaleXOffset;
 
                 o.transform.localScale = new Vector3(o.transform.localScale.x * xScale, o.transform.localScale.y * yScale, o.transform.localScale.z);
                 o.name = spawn.Name + string.Empty; //same name
@@ -643,10 +644,9 @@ public class SpawnObject
         {
             for (int x = 0; x < cols; x++)
             {
-                // The check positions here do not match the placement pass: the clumped rows use a
-                // 1.1 spacing and YScatter, and the grid uses a 1.5 spacing without scatter.
+                // The check positions are the placement pass's positions.
                 Vector3 position = new Vector3(2 * ((x - cols * 0.5f) * spawn.PositionOffset * ((Screen.width / cols) * 0.8f)),
-                    Screen.height + pixel * 1.5f * (y + 1),
+                    Screen.height + pixel * (y + 1) + spawn.YScatter*Screen.height,
                     spawn.zDepth);
                 float scale = 0;
 
@@ -656,8 +656,10 @@ public class SpawnObject
                     (PlayerPrefs.GetInt("TutorialOn") == 1 && PlayerPrefs.GetInt("HideClock") == 1 ? PlayerPrefs.GetFloat("TutorialScale") : spawn.ScaleModifier) *
                             spawn.PixelSize * pixelRatio *
                             scaleSize;
+                    if (scale > pixel)
+                        scale = pixel;
                     position = new Vector3((x - cols * 0.5f) * scale * 1.1f + start.x,
-                    Screen.height + scale * 1.1f * (y + 1) + spawn.YScatter*Screen.height,
+                    Screen.height + scale * 1.5f * (y + 1),
                     spawn.zDepth);
                 }
 
@@ -716,26 +718,23 @@ public class SpawnObject
                     continue;
 
                 o.transform.position = position;
-                o.rigidbody.MovePosition(position); //NEW
+                if (o.rigidbody != null)
+                    o.rigidbody.MovePosition(position); //NEW
                 o.transform.localScale = new Vector3(scale, scale, scale);
 
-                // Random colour is applied only when a base colour is set, unlike the
-                // single-object paths.
                 if (spawn.color != new Color(0, 0, 0, 0))
-                {
                     o.renderer.material.color = spawn.color;
 
-                    if (spawn.colorRand.randomize == true)
-                    {
-                        float rRange = spawn.colorRand.rMax - spawn.colorRand.rMin;
-                        float gRange = spawn.colorRand.gMax - spawn.colorRand.gMin;
-                        float bRange = spawn.colorRand.bMax - spawn.colorRand.bMin;
+                if (spawn.colorRand.randomize == true)
+                {
+                    float rRange = spawn.colorRand.rMax - spawn.colorRand.rMin;
+                    float gRange = spawn.colorRand.gMax - spawn.colorRand.gMin;
+                    float bRange = spawn.colorRand.bMax - spawn.colorRand.bMin;
 
-                        o.renderer.material.color = new Color(
-                            spawn.colorRand.rMin + Random.value*rRange,
-                            spawn.colorRand.gMin + Random.value*gRange,
-                            spawn.colorRand.bMin + Random.value*bRange);
-                    }
+                    o.renderer.material.color = new Color(
+                        spawn.colorRand.rMin + Random.value*rRange,
+                        spawn.colorRand.gMin + Random.value*gRange,
+                        spawn.colorRand.bMin + Random.value*bRange);
                 }
 
                 if (spawn.attachedParticles.particleSystem != null)
@@ -751,7 +750,7 @@ public class SpawnObject
                 if (spawn.ScaleXOffset < spawn.ScaleYOffset)
                     yscale = 1 - Random.value * spawn.ScaleYOffset;
                 else if (spawn.ScaleYOffset < spawn.ScaleXOffset)
-                    xscale = 1 - Random.value * spawn.ScaleYOffset;
+                    xscale = 1 - Random.value * spawn.ScaleXOffset;
                 o.transform.localScale = new Vector3(o.transform.localScale.x * xscale, o.transform.localScale.y * yscale, o.transform.localScale.z); //FIX SIZE
 
                 o.name = spawn.Name + string.Empty; //same name

@@ -205,7 +205,7 @@ public class Spawner {
 			// Stepping i back after RemoveAt keeps the next element from being skipped when the
 			// list shifts.
 			for (int i = 0; i < taggedObjects.length; ++i) {
-				if (taggedObjects[i] == null || !(taggedObjects[i] as GameObject).active) {
+				if ((taggedObjects[i] as GameObject) == null || !(taggedObjects[i] as GameObject).active) {
 					taggedObjects.RemoveAt(i);
 					i--;
 				}

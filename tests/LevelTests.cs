@@ -135,6 +135,8 @@ public class LevelTests
 		var tagged = Host.Objects.First(o => o.name == "Ball" && o.transform.position.x < -300);
 		tagged.rigidbody.useGravity = false;
 		tagged.rigidbody.velocity = Vector3.zero;
+		// No more balls, so none ends the round while the sequence waits.
+		spawner.PauseSpawns(1000);
 		Host.Frames(120);
 		Assert.False(spawner.SequenceOver());
 		tagged.SetActive(false);

@@ -74,6 +74,27 @@ public class SpawnTests
 	}
 
 	[Fact]
+	public void ADestructiveFormationClearsThePlacesItFills()
+	{
+		var ball = Classic().objects[0];
+		ball.formation.Clump = true;
+		ball.spawn.DestructiveSpawn = true;
+		// The same draws place the second formation where the first stands.
+		for (int i = 0; i < 2; i++) { Random.seed = 1; ball.Spawn(); }
+		Assert.Equal(3, Host.Objects.Count(o => o.name == "Ball"));
+	}
+
+	[Fact]
+	public void APreciseSpawnStretchesTheAxisOfTheLargerOffset()
+	{
+		var ball = Classic().objects[0];
+		var wide = ball.SpawnPrecise(0, 0, 1, 0.5f).transform.localScale;
+		var tall = ball.SpawnPrecise(0, 0, 0.5f, 1).transform.localScale;
+		Assert.Equal(tall.y, wide.x);
+		Assert.Equal(tall.x, wide.y);
+	}
+
+	[Fact]
 	public void DifficultyStartsHigherPerModeInInfiniteAndAtZeroInTheTutorial()
 	{
 		var spawner = Classic();
