@@ -758,9 +758,8 @@ public class GameManager : MonoBehaviour {
 				Time.fixedDeltaTime = 0.04f;
 		}
 		
-		// Toggles the FPS readout only on a frame where three fingers were also down on the frame
-		// before. The toggle then repeats every frame while the fingers stay down.
-		if(Input.touchCount == 3 && wasThreeFingers)
+		// Toggles the FPS readout once when three fingers come down, not again while they stay.
+		if(Input.touchCount == 3 && !wasThreeFingers)
 			ShowFPS = !ShowFPS;
 		if(Input.touchCount == 3)
 			wasThreeFingers = true;
@@ -819,7 +818,7 @@ public class GameManager : MonoBehaviour {
 				// The index steps back after each removal so the item that moves into the freed
 				// slot is still checked. Destroyed objects and inactive objects are both dropped.
 				for(int i = 0; i < PreservedObjects.length; i++){
-					if(PreservedObjects[i] == null){
+					if((PreservedObjects[i] as GameObject) == null){
 						PreservedObjects.RemoveAt(i);
 						i--;
 					}

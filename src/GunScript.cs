@@ -707,7 +707,7 @@ public class GunScript : MonoBehaviour {
 					a.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
 					float bulletScale = scale*6;
 					a.transform.localScale = new Vector3(bulletScale, bulletScale, bulletScale);
-					a.transform.rotation = Quaternion.Euler(0,0,Mathf.Cos(fireDir.x));
+					a.transform.rotation = transform.rotation;
 					a.rigidbody.velocity = new Vector3(fireDir.x*bulletSpeed,fireDir.y*bulletSpeed,0);
 					a.rigidbody.mass = scale*2;
 					

@@ -25,7 +25,7 @@ public class KeepRotating : MonoBehaviour
         {
             // With wind, spin is pushed toward the sign of gravity's x, so objects turn the way
             // the wind blows.
-            if(windBased && !Physics.gravity.Equals(0f))
+            if(windBased && Physics.gravity.x != 0)
             {
                 var currentZ = Mathf.Abs(rbody.angularVelocity.z);
 

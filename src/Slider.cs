@@ -111,12 +111,12 @@ public class Slider : MonoBehaviour
     }
 
     /// <summary>
-    /// True once the wall's inner edge has left the screen on its side, while its x still passes
-    /// the height test.
+    /// True once the wall's inner edge has left the screen on its side, while its lower edge is
+    /// not above the screen.
     /// </summary>
     public virtual bool CheckDeath()
     {
-        if (!((transform.position.x - transform.localScale.y * 0.5f) > Screen.height))
+        if (!((transform.position.y - transform.localScale.y * 0.5f) > Screen.height))
         {
             if (lockRight)
             {

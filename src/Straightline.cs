@@ -41,8 +41,8 @@ public class Straightline : MonoBehaviour {
 	//Redirect on Contact
 	public void OnCollisionExit(Collision collision) {
 		// Once the object has fallen a full screen height below zero, contacts no longer redirect
-		// it.
-		if (this.transform.position.y < 0 - Screen.height)
+		// it; nor does a parting that reports no contact points.
+		if (this.transform.position.y < 0 - Screen.height || collision.contacts.Length == 0)
 			return;
 		Vector3 collisionNormal = Vector3.zero;
 		// Only the last contact point sets the bounce direction.
