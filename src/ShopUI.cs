@@ -92,8 +92,8 @@ public class ShopUI : MonoBehaviour
 	}
 	
     /// <summary>
-    /// Open state is persisted under "ShopMenu", the opposite of menuOn; menuOn is read back
-    /// from the stored value.
+    /// Flips the open state: "ShopMenu" is stored as 1 when the menu was closed and 0 when it was
+    /// open, and menuOn is read back from the stored value.
     /// </summary>
     public virtual void ToggleMenu()
     {
