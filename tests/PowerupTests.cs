@@ -9,6 +9,11 @@ public class PowerupTests
 	static Powerup Crate(int kind)
 	{
 		Play.Round();
+		return Arm(kind);
+	}
+
+	static Powerup Arm(int kind)
+	{
 		var system = Play.Manager<PowerupSystem>();
 		var crate = system.powerupObj.GetComponent<Powerup>();
 		crate.SetPowerup(system.powerups[kind].GetComponent<Powerup_Base>());
@@ -114,6 +119,11 @@ public class PowerupTests
 		Assert.Equal(new Vector3(0, -320, 0), Physics.gravity);
 		Assert.Equal(0, GameObject.Find("RightWall").transform.position.y);
 		Assert.Equal(0, GameObject.Find("Foreground").renderer.material.color.a);
+		// A second freeze finds the foreground again.
+		Arm(3);
+		Shoot();
+		Assert.Equal(new Vector3(0, 0, 0.1f), Physics.gravity);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
