@@ -8,6 +8,5 @@ using Boo.Lang.Runtime;
 [Serializable]
 public class LevelScript : MonoBehaviour
 {
-	// Fields
 	public Level level;
 }

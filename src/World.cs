@@ -8,7 +8,6 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 [Serializable]
 public class World
 {
-	// Fields
     public Texture2D titleBanner;
     public bool right;
     public bool bottom;
@@ -31,7 +30,6 @@ public class World
 	public int currLevelIndex;
 	private GameManager gm;
 	
-	// Methods
 	public virtual  void RegisterGameManager (GameManager _gm)
 	{
 		this.gm = _gm;
