@@ -402,7 +402,6 @@ public class GameManager : MonoBehaviour {
 	
 	
 	public void Reset(){
-		bool active = true;
 		foreach(MessageDisplay message in pointsMessages){
 			message.fadeOut();
 		}
@@ -453,7 +452,7 @@ public class GameManager : MonoBehaviour {
 
 		waitForNewSpawner = false;
 		
-		if(gun.active == active){
+		if(gun.active){
 			gunScript.ClearActiveBullets();
 			gunScript.TurnOff();
 		}
@@ -463,8 +462,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void TutorialFade(){
-		bool active = true;
-		if(gun.active == active){
+		if(gun.active){
 				gunScript.TurnOff();
 		}
 	}
@@ -480,8 +478,6 @@ public class GameManager : MonoBehaviour {
 
 	
 	public void SetGameOver(){
-
-		bool active = true;
 
 		if(PreviewLabs.PlayerPrefs.GetInt("TutorialOn") == 0){
 			foreach(MessageDisplay message in pointsMessages){
@@ -501,7 +497,7 @@ public class GameManager : MonoBehaviour {
 		playing = false;
 		
 		// TurnOff saves this round's shots under "BulletsFired" before the payout reads them.
-		if(gun.active == active)
+		if(gun.active)
 			gunScript.TurnOff();
 		
 		if(PreviewLabs.PlayerPrefs.GetInt("TutorialOn") == 0){
@@ -667,7 +663,6 @@ public class GameManager : MonoBehaviour {
 	public MessageDisplay[] pointsMessages;
 
 	public void SetupGame(){
-		bool active = true;
 		foreach(MessageDisplay message in pointsMessages){
 			message.fadeOut();
 		}
@@ -682,7 +677,7 @@ public class GameManager : MonoBehaviour {
 		gameObject.transform.position = managerPosition;
 		ACS.Setup(null);
 		
-		if(gun.active == active)
+		if(gun.active)
 			gunScript.TurnOff();
 		
 		// The time scale is set to zero and then back to TimeScale, which restarts the game clock

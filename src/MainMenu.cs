@@ -236,7 +236,6 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	// on gui function to create the main menu for the game 
 	public virtual void OnGUI() {		
 		// need to reset alphas back to 0 when the play button is pressed
-		bool ToDestroy = true;
 		int level = PlayerPrefs.GetInt("Level");
 		
 		ACS.Draw();
@@ -245,18 +244,18 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 				levelSelect.enabled = true;
 		}
 		else{
-			if(levelSelect.enabled == ToDestroy)
+			if(levelSelect.enabled)
 				levelSelect.enabled = false;
 		}
 		
 		if(gm.IsPlaying() == true){ // only disable these components when the game is currently playing
 			// These components are disabled only after their own fade-out reaches zero, so they
 			// never vanish in the middle of a fade.
-			if(shopUI.enabled == ToDestroy && shopUI.GetAlpha() == 0) // have to set an alpha when being on and off for the shop
+			if(shopUI.enabled && shopUI.GetAlpha() == 0) // have to set an alpha when being on and off for the shop
 				shopUI.enabled = false;
-			if(optionsMenu.enabled == ToDestroy && optionsMenu.GetAlpha() == 0)
+			if(optionsMenu.enabled && optionsMenu.GetAlpha() == 0)
 				optionsMenu.enabled = false;
-			if(themeUI.enabled == ToDestroy && themeUI.GetAlpha() == 0){
+			if(themeUI.enabled && themeUI.GetAlpha() == 0){
 				themeUI.ClearMessages(); // clear the messages before they get enabled again
 				themeUI.enabled = false;
 			}

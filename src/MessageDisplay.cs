@@ -354,7 +354,6 @@ public partial class MessageDisplay {
 	
 	public virtual void  DrawLogo (Texture2D image, float x, float y, float scale, bool bottom, bool right)
     {
-		bool isTrue = true;
 		float maxSize = Screen.width / 480.0f * 0.5f;
 		if(maxSize > 1) maxSize = 1;
 		
@@ -365,8 +364,8 @@ public partial class MessageDisplay {
 		float height = image.height * scale * maxSize;
 		
 		// Measures from the bottom or right edge instead of the top or left.
-		if(bottom == isTrue) finalY = Screen.height - (height + finalY);
-		if(right == isTrue) finalX = Screen.width - (width + finalX);
+		if(bottom) finalY = Screen.height - (height + finalY);
+		if(right) finalX = Screen.width - (width + finalX);
 		
 		GUI.Label(new Rect(finalX, finalY, width, height), image, skin);
 		return ;

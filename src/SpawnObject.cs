@@ -60,13 +60,12 @@ public class SpawnObject
     /// </summary>
     public virtual UnityScript.Lang.Array PreserveObjects()
     {
-        bool b = true;
         UnityScript.Lang.Array OList = new UnityScript.Lang.Array();
         int n = Objects.Length;
         for (int i = 0; i < n; i++)
         {
             // No null check here, so this runs only against a pool whose slots are all filled.
-            if (Objects[i].activeSelf == b)
+            if (Objects[i].activeSelf)
             {
                 OList.Add(Objects[i]);
                 Objects[i] = null;
@@ -128,7 +127,6 @@ public class SpawnObject
     /// </summary>
     public virtual GameObject SpawnPrecise(float x, float y, float ScaleXOffset, float ScaleYOffset)
     {
-        bool b = true;
         float offsetSize = 0;
 
         // The smaller of the two offsets sets the base size.
@@ -173,7 +171,7 @@ public class SpawnObject
 
         // Each channel is drawn uniformly from its min to its max; for example rMin 0.2 and rMax
         // 0.6 give a red between 0.2 and 0.6.
-        if (spawn.colorRand.randomize == b)
+        if (spawn.colorRand.randomize)
         {
             float rRange = spawn.colorRand.rMax - spawn.colorRand.rMin;
             float gRange = spawn.colorRand.gMax - spawn.colorRand.gMin;
@@ -371,8 +369,6 @@ public class SpawnObject
     /// </summary>
     public virtual void Spawn()
 	{
-        bool b = true;
-
         // In the tutorial the round always goes ahead, and only a flag recording whether the
         // threshold is 1 is stored; outside it, the round happens with a chance of SpawnThreshold.
         if (PlayerPrefs.GetInt("TutorialOn") != 0)
@@ -473,7 +469,7 @@ public class SpawnObject
                 if (spawn.color != new Color(0, 0, 0, 0))
                     o.renderer.material.color = spawn.color;
 
-                if (spawn.colorRand.randomize == b)
+                if (spawn.colorRand.randomize)
                 {
                     float rRange = spawn.colorRand.rMax - spawn.colorRand.rMin;
                     float gRange = spawn.colorRand.gMax - spawn.colorRand.gMin;
