@@ -13,7 +13,7 @@ public class CreditSystem : MonoBehaviour
       foreach(MessageDisplay _ in credits) {
          _.restrict = true;
          _.restrictAll = true;
-         _.SetSkin(new GUIStyle(), textInstance, (GameManager)null);
+         _.SetSkin(new GUIStyle(), textInstance, null);
       }
    }
    /// Show the credits.

@@ -328,7 +328,7 @@ public class GameManager : MonoBehaviour {
 	
 	public int CompareCannons(GameObject a, GameObject b)
 	{
-		if ( !((GunScript)a.GetComponent("GunScript")) || !((GunScript)b.GetComponent("GunScript"))) {
+		if ( !a.GetComponent("GunScript") || !b.GetComponent("GunScript")) {
 			return 0;
 		}
 

@@ -69,9 +69,9 @@ public class KillVisibleBelow : MonoBehaviour
             // Once the object is off screen, its hinges are removed so it can fall away freely.
             if(transform.position.y >= -Screen.height * 2 || Mathf.Abs(transform.position.x - Screen.width * 0.5f) > Screen.width + transform.localScale.x)
             {
-                var joints = GetComponents(typeof(HingeJoint)) as Component[];
+                var joints = GetComponents(typeof(HingeJoint));
                 foreach(Component c in joints)
-                    Destroy(c as HingeJoint);
+                    Destroy(c);
             }
         }
     }

@@ -74,7 +74,7 @@ public class LevelSelectScreen : MonoBehaviour {
 	public void Start () {
 		// Scale relative to a 480-pixel-wide reference, halved. For example, a 960-wide screen
 		// gives 1.0.
-		pixelRatio = (float)Screen.width/480f * 0.5f;
+		pixelRatio = Screen.width/480f * 0.5f;
 		
 		// Picks one of three GUI styles by screen width, so skin must hold at least three entries.
 		if(Screen.width < 250)
@@ -391,7 +391,7 @@ public class LevelSelectScreen : MonoBehaviour {
 	
 	public void DrawLabel(Texture2D image, float x, float y, float scale, bool bottom, bool right) {
 		// Clamped to 1 so labels never scale above their native size on wide screens.
-		pixelRatio = (float)Screen.width/480f * 0.5f;
+		pixelRatio = Screen.width/480f * 0.5f;
 		if(pixelRatio > 1)
 			pixelRatio = 1;
 		

@@ -120,7 +120,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 		dimColor.a = 0;
 		// Half the width-to-480 ratio, so a 960-pixel-wide screen gives 1.0 and a 480-wide screen
 		// gives 0.5. The drawing helpers clamp it to at most 1.
-		pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+		pixelRatio = Screen.width / 480f * 0.5f;
 		// Picks one of three GUIStyles by screen width: under 500, under 1000, or larger. The skin
 		// array needs at least three entries.
 		if(Screen.width < 500){
@@ -137,13 +137,13 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 		DimMessage.SetSkin(null, finalTimeText, null);
 		DimMessage.fadeIn();
 		
-		float aspectStd = (float)Screen.width * 1f / ((float)Screen.height * 1f);
+		float aspectStd = (float)Screen.width / Screen.height;
 		
 		if(aspectStd > 1.5f){
 			// This applies only to screens wider than 3:2. For example, at 854x480 the pixel ratio
 			// is about 0.889, so 480 / (320 * 0.889) is about 1.69, and halving it gives about
 			// 0.84, which shrinks the GUI vertically.
-			yModifier = (float)((float)Screen.height / (320f * pixelRatio));
+			yModifier = Screen.height / (320f * pixelRatio);
 			yModifier /= 2;
 		}
 	}
@@ -354,7 +354,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 				}
 			}
 			
-			pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+			pixelRatio = Screen.width / 480f * 0.5f;
 
 			// The dim overlay's alpha follows dimColor, which fades at the end of OnGUI.
 			DimMessage.maxAlpha = DimMessage.fadeAlpha = dimColor.a;
@@ -802,7 +802,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	// custom function so the different mobile devices do not have to worry about the interface
 	// return true when the button is pressed
 	public virtual bool DrawButton(Texture2D image, float x, float y, float scale, bool bottom, bool right) {
-		pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+		pixelRatio = Screen.width / 480f * 0.5f;
 		if(pixelRatio > 1)
 			pixelRatio = 1;
 		
@@ -830,7 +830,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	
 	// same function as DrawLabel but can be centered
 	public virtual void DrawLabelCenter(Texture2D image, float x, float y, float scale) {
-		pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+		pixelRatio = Screen.width / 480f * 0.5f;
 		if(pixelRatio > 1)
 			pixelRatio = 1;
 		
@@ -845,7 +845,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	// custom function so the buttons are not dependent on the game device
 	// return true when the button is pressed - can draw buttons outside of the scope of the rest of them
 	public virtual bool DrawButton(float x, float y, float width, float height, bool right, bool bottom) {
-		pixelRatio = (float)(GameManager.pixelRatio());
+		pixelRatio = GameManager.pixelRatio();
 		pixelRatio *= (1 - 0.05f * pixelRatio);
 		width *= pixelRatio;
 		height *= pixelRatio;		
@@ -863,7 +863,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	
 	// function to draw buttons using the draw label center coordinates - used for the achievements and leaderboards, this took forever!!!!
 	public virtual bool DrawButtonCenter(Texture2D image, float x, float y, float scale) {
-		pixelRatio = (float)(((float)Screen.width / 480f) * 0.5f);
+		pixelRatio = Screen.width / 480f * 0.5f;
 		if(pixelRatio > 1)
 			pixelRatio = 1;
 		

@@ -59,7 +59,7 @@ public class Powerup_Freeze : Powerup_Base
 		icon = _icon;
 		icon[0].renderer.material.mainTexture = images[0];
 		// Caches the spawner when the crate is armed, so Action can use it later.
-		spawner = ((GameObject.Find("GameManager").GetComponent("GameManager") as GameManager).GetSpawner() as Spawner);
+		spawner = (GameObject.Find("GameManager").GetComponent("GameManager") as GameManager).GetSpawner();
 	}
 
 	public override void OnHit()

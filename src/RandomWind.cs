@@ -17,7 +17,7 @@ public class RandomWind : Effect
 	
 	public override void Do()
 	{
-		((GameObject.Find("GameManager").GetComponent("GameManager") as GameManager).GetSpawner() as Spawner).RestoreGravity();
+		(GameObject.Find("GameManager").GetComponent("GameManager") as GameManager).GetSpawner().RestoreGravity();
 		Vector3 grav = Physics.gravity;
 		if(overrideX) 
 		{

@@ -15,7 +15,7 @@ public class ReturnShopMenu : MonoBehaviour
 	
 	private float pixelRatio;
 	
-	private float skinIndex;
+	private int skinIndex;
 	
 	public float ChangeSpeed = 0.15f;
 	
@@ -74,8 +74,8 @@ public class ReturnShopMenu : MonoBehaviour
 				c = GUI.color;
 				c.a = returnShopAlpha;
 				GUI.color = c;
-				GUI.Label(new Rect(Screen.width - (68 + pointsSpace) * pixelRatio, -3.5f, Screen.width, Screen.height), "x", skin[(int)skinIndex]);
-				GUI.Label(new Rect(Screen.width - (45 + pointsSpace) * pixelRatio, 0, Screen.width, Screen.height), "" + PreviewLabs.PlayerPrefs.GetInt("Points"), skin[(int)skinIndex]);
+				GUI.Label(new Rect(Screen.width - (68 + pointsSpace) * pixelRatio, -3.5f, Screen.width, Screen.height), "x", skin[skinIndex]);
+				GUI.Label(new Rect(Screen.width - (45 + pointsSpace) * pixelRatio, 0, Screen.width, Screen.height), "" + PreviewLabs.PlayerPrefs.GetInt("Points"), skin[skinIndex]);
 			}			
 		}
 	}

@@ -32,7 +32,7 @@ public class ShopUI : MonoBehaviour
     public Vector2 lastTouch;
     public float xVel = 0;
     public float friction = 0.010f;
-    private object skinIndex;
+    private int skinIndex;
     public int cannonOffset;
     private CannonSlide selectedCannon;
     private float menuAlpha;
@@ -193,7 +193,7 @@ public class ShopUI : MonoBehaviour
             }
             // Large preview of the current selection sits to the upper right of screen centre.
             GUI.DrawTexture(new Rect(Screen.width / 2 + 200 * pixelRatio * scale, Screen.height / 2 - 250 * pixelRatio * scale, 128 * pixelRatio * 1.5f * scale, 128 * pixelRatio * 1.5f * scale), selectedCannon.image);
-            GUI.Label(new Rect(0, 0, Screen.width, Screen.height), "IIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIII", skin[(int)skinIndex]);
+            GUI.Label(new Rect(0, 0, Screen.width, Screen.height), "IIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIIII", skin[skinIndex]);
         }
         if (this.pointMode)
             DrawLabel(point, 0, (100 * scale), scale, false, false);
@@ -205,19 +205,19 @@ public class ShopUI : MonoBehaviour
         DrawLabel(modeSelect, 170 * scale, 250 * scale, scale, false, false);
         // Three invisible buttons laid over the modeSelect texture; each switches to exactly one
         // tab.
-        if (GUI.Button(new Rect(Screen.width / 2 + (170 - (modeSelect.width / 4)) * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 4 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[(int)skinIndex]))
+        if (GUI.Button(new Rect(Screen.width / 2 + (170 - (modeSelect.width / 4)) * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 4 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[skinIndex]))
         {
             cannonMode = true;
             pointMode = false;
             themeMode = false;
         }
-        if (GUI.Button(new Rect(Screen.width / 2 + 170 * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 5 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[(int)skinIndex]))
+        if (GUI.Button(new Rect(Screen.width / 2 + 170 * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 5 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[skinIndex]))
         {
             cannonMode = false;
             pointMode = false;
             themeMode = true;
         }
-        if (GUI.Button(new Rect(Screen.width / 2 + (170 + modeSelect.width / 4.5f) * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 5 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[(int)skinIndex]))
+        if (GUI.Button(new Rect(Screen.width / 2 + (170 + modeSelect.width / 4.5f) * pixelRatio, Screen.height / 2 + (250 - modeSelect.height / 2) * pixelRatio * scale, modeSelect.width / 5 * pixelRatio * scale, modeSelect.height * pixelRatio * scale), (Texture)null, skin[skinIndex]))
         {
             cannonMode = false;
             pointMode = true;
@@ -281,7 +281,7 @@ public class ShopUI : MonoBehaviour
             _y = Screen.height / 2 - (h / 2 + _y);
         if (right)
             _x = Screen.width / 2 - (w / 2 + _x);
-        return GUI.Button(new Rect(_x, _y, w, h), (Texture)null, skin[(int)skinIndex]);
+        return GUI.Button(new Rect(_x, _y, w, h), (Texture)null, skin[skinIndex]);
     }
 
 	public virtual void Main(){}

@@ -105,7 +105,7 @@ public class SpawnObject
                 // free.
                 if (Objects[pos].GetComponent("HingeJoint"))
                 {
-                    HingeJoint[] axX = Objects[pos].GetComponents<HingeJoint>() as HingeJoint[];
+                    HingeJoint[] axX = Objects[pos].GetComponents<HingeJoint>();
                     foreach (HingeJoint xX in axX)
                         Object.Destroy(xX);
                 }
@@ -142,7 +142,7 @@ public class SpawnObject
                       pixelRatio *
                       offsetSize;
         // Returns null when the pool is exhausted, before any placement work.
-        var o = SpawnAnObject() as GameObject;
+        var o = SpawnAnObject();
         if (o == null)
             return null;
 
@@ -446,7 +446,7 @@ public class SpawnObject
                 if (tries == 0)
                     continue;
 
-                var o = SpawnAnObject() as GameObject;
+                var o = SpawnAnObject();
                 // An empty pool ends the whole round, not just this object.
                 if (o == null)
                     return;
@@ -708,7 +708,7 @@ public class SpawnObject
                 
                 scale *= yScale;
 
-                var o = SpawnAnObject() as GameObject;
+                var o = SpawnAnObject();
                 // With an empty pool this cell is skipped and the rest of the grid still tries.
                 if (o == null)
                     continue;

@@ -76,10 +76,10 @@ public class ThemeSystem : MonoBehaviour {
 				slides = new ThemeSlide[Themes.length - numHidden];
 						
 					for (int i=0; i<Themes.length-numHidden; i++){
-							slides[i] = ((Themes[i] as GameObject).GetComponent("ThemeScript") as ThemeScript).theme.GetSlide() as ThemeSlide;
+							slides[i] = ((Themes[i] as GameObject).GetComponent("ThemeScript") as ThemeScript).theme.GetSlide();
 							slides[i].themeIndex = i;
 							
-							DontDestroyOnLoad((Themes[i] as GameObject));
+							DontDestroyOnLoad(Themes[i] as GameObject);
 							
 							// Selecting each theme in turn preps every one and leaves
 							// nextThemeIndex and the stored leaderboard and name on the last

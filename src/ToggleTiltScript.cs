@@ -42,7 +42,7 @@ public class ToggleTiltScript : MonoBehaviour {
     if(loadLevel == true)
       {
           // Ranges 0 to 1; the level is only loaded once it reaches exactly 1.
-          System.Single progress = Application.GetStreamProgressForLevel("game");
+          float progress = Application.GetStreamProgressForLevel("game");
           
           if(progress == 1)
           Application.LoadLevel("game");

@@ -20,7 +20,7 @@ public class TurretScript : MonoBehaviour {
 				// timeScale of 0 from dividing by zero.
 				float newPos = gameObject.transform.position.y + Time.deltaTime * 72 / (Time.timeScale + 0.001f);
 				Vector3 objPos = gameObject.transform.position;
-				objPos.y = (float) newPos;
+				objPos.y = newPos;
 				gameObject.transform.position = objPos;
 			
 				// Clamps to the firing height when a step overshoots, and only then enables
@@ -29,7 +29,7 @@ public class TurretScript : MonoBehaviour {
 				{
 					newPos = 0 - Screen.height + 20 * GameManager.pixelRatio();
 					objPos = gameObject.transform.position;
-					objPos.y = (float) newPos;
+					objPos.y = newPos;
 					gameObject.transform.position = objPos;
 					canFire = true;
 				}
@@ -43,14 +43,14 @@ public class TurretScript : MonoBehaviour {
 			{	
 				float newPos = gameObject.transform.position.y - Time.deltaTime * 72 / (Time.timeScale + 0.001f);
 				Vector3 objPos = gameObject.transform.position;
-				objPos.y = (float) newPos;
+				objPos.y = newPos;
 				gameObject.transform.position = objPos;
 			
 				if(gameObject.transform.position.y < 0 - Screen.height - 41 * GameManager.pixelRatio()) 
 				{
 					newPos = 0 - Screen.height - 41 * GameManager.pixelRatio();
 					objPos = gameObject.transform.position;
-					objPos.y = (float) newPos;
+					objPos.y = newPos;
 					gameObject.transform.position = objPos;
 					// Clearing wasHit on arrival lets the rising branch run again next frame.
 					wasHit = false;

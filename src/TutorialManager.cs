@@ -143,7 +143,7 @@ public class TutorialManager : MonoBehaviour
 		if(gm.IsGameOver()){
 			// HasFailed is counted only on the first game-over frame, before the fail messages
 			// start to show.
-			if(!((MessageDisplay)failMessages[0]).IsShowing())
+			if(!failMessages[0].IsShowing())
 				PlayerPrefs.SetInt("HasFailed", PlayerPrefs.GetInt("HasFailed") + 1);
 			int i;
             for(i=0; i<failMessages.Length; i++){
@@ -230,7 +230,7 @@ public class TutorialManager : MonoBehaviour
 		        //display congrads about graphical background
 		        if(survivalTimer > 30 && survivalTimer < 31){
 		            if(!currMessage.IsShowing()){
-						currMessage.DrawForSeconds((float)1);
+						currMessage.DrawForSeconds(1);
 						gm.TutorialFade();
 						PlayerPrefs.SetInt("HideClock",1);
 		            }
@@ -328,8 +328,8 @@ public class TutorialManager : MonoBehaviour
         height *= ratio;
         // x and y are offsets from the screen centre, scaled by the same ratio, and the rect is
         // centred on them.
-        x = (float) x * ratio - width/2 + Screen.width/2;
-        y = (float) y * ratio - height/2 + Screen.height/2;
+        x = x * ratio - width/2 + Screen.width/2;
+        y = y * ratio - height/2 + Screen.height/2;
         if(bottom) y = Screen.height/2 - (height/2 + y);
         if(right) x = Screen.width/2 - (width/2 + x);
 

@@ -32,15 +32,15 @@ public class Vortex : MonoBehaviour {
 			
 			// The distance is measured to the body's edge, taking half its x scale as the radius.
 			if(mag - (colliders[i].gameObject.transform.localScale.x * 0.5f) < killRadius * GameManager.pixelRatio()){
-				colliders[i].gameObject.rigidbody.velocity *= (float) 0.8;
-				colliders[i].gameObject.transform.localScale *= (float) 0.9;
+				colliders[i].gameObject.rigidbody.velocity *= 0.8f;
+				colliders[i].gameObject.transform.localScale *= 0.9f;
 				// A body shrinks by 10% each physics step; below 0.05 its hinge joints are removed
 				// before it is hidden.
 				if(colliders[i].gameObject.transform.localScale.x < 0.05f){
 					var joints = colliders[i].gameObject.GetComponents(typeof(HingeJoint));
 					var joint =0;
 					for(joint=0; joint < joints.Length; joint++)
-						Destroy(joints[joint] as HingeJoint);
+						Destroy(joints[joint]);
 					colliders[i].gameObject.active = false;
 				}
 			}
