@@ -45,37 +45,37 @@ public class BPMPulse : MonoBehaviour {
 			float f = minAlpha + (1.0F - minAlpha + boost) * pulseAlpha;
 			
 			// This writes the shared material, so every renderer using it pulses too.
-			Color xx = renderer.sharedMaterial.color;
-			xx.r = f;
+			Color color = renderer.sharedMaterial.color;
+			color.r = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(g) {
 			
 			float f = minAlpha + (1.0F - minAlpha + boost) * pulseAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.g = f;
+			Color color = renderer.sharedMaterial.color;
+			color.g = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(b) {
 			
 			float f = minAlpha + (1.0F - minAlpha + boost) * pulseAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.b = f;
+			Color color = renderer.sharedMaterial.color;
+			color.b = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(a) {
 			
 			float f = minAlpha + (1.0F - minAlpha + boost) * pulseAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.a = f;
+			Color color = renderer.sharedMaterial.color;
+			color.a = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		} else {
 			if(r) {
@@ -84,37 +84,37 @@ public class BPMPulse : MonoBehaviour {
 			// boost.
 			float f = ((minAlpha <= pulseAlpha)) ? pulseAlpha * (1.0F + boost) : minAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.r = f;
+			Color color = renderer.sharedMaterial.color;
+			color.r = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(g) {
 			
 			float f = ((minAlpha <= pulseAlpha)) ? pulseAlpha * (1.0F + boost) : minAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.g = f;
+			Color color = renderer.sharedMaterial.color;
+			color.g = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(b) {
 			
 			float f = ((minAlpha <= pulseAlpha)) ? pulseAlpha * (1.0F + boost) : minAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.b = f;
+			Color color = renderer.sharedMaterial.color;
+			color.b = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		if(a) {
 			
 			float f = ((minAlpha <= pulseAlpha)) ? pulseAlpha * (1.0F + boost) : minAlpha;
 			
-			Color xx = renderer.sharedMaterial.color;
-			xx.a = f;
+			Color color = renderer.sharedMaterial.color;
+			color.a = f;
 			
-			renderer.sharedMaterial.color = xx;
+			renderer.sharedMaterial.color = color;
 		}
 		}
 	

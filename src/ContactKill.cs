@@ -94,14 +94,10 @@ public class ContactKill : MonoBehaviour {
 			ammoAlpha += Time.deltaTime * 3;
 			if(ammoAlpha > 1) ammoAlpha = 1;
 			
-			float f = ammoAlpha;
+			Color color = ammo.renderer.sharedMaterial.color;
+			color.a = ammoAlpha;
 			
-			
-			
-			Color xx = ammo.renderer.sharedMaterial.color;
-			xx.a = f;
-			
-			ammo.renderer.sharedMaterial.color = xx;
+			ammo.renderer.sharedMaterial.color = color;
 			}
 		if(gameObject.transform.position.y < -Screen.height + 10 * GameManager.pixelRatio()) {
 			
@@ -109,11 +105,8 @@ public class ContactKill : MonoBehaviour {
 			
 			// The speed is divided by timeScale, so the rise keeps real-time pace in slow motion.
 			// The small added constant stops a divide by zero at scale 0.
-			float f = gameObject.transform.position.y + Time.deltaTime * upDownSpeed / (Time.timeScale + 0.002F);
-			
-			
 			Vector3 pos = gameObject.transform.position;
-			pos.y = f;
+			pos.y += Time.deltaTime * upDownSpeed / (Time.timeScale + 0.002F);
 			gameObject.transform.position = pos;
 			 
 			
@@ -136,24 +129,18 @@ public class ContactKill : MonoBehaviour {
 			ammoAlpha -= Time.deltaTime * 10;
 			if(ammoAlpha < 0) ammoAlpha = 0;
 			
-			float f = ammoAlpha;
+			Color color = ammo.renderer.sharedMaterial.color;
+			color.a = ammoAlpha;
 			
-			
-			Color xx = ammo.renderer.sharedMaterial.color;
-			xx.a = f;
-			
-			ammo.renderer.sharedMaterial.color = xx;
+			ammo.renderer.sharedMaterial.color = color;
 			}
 			
 				if(gameObject.transform.position.y > -Screen.height - 36 * GameManager.pixelRatio()) {
 						
 			
 			
-			float f = gameObject.transform.position.y - Time.deltaTime * upDownSpeed / (Time.timeScale + 0.001F);
-			
-			
 			Vector3 pos = gameObject.transform.position;
-			pos.y = f;
+			pos.y -= Time.deltaTime * upDownSpeed / (Time.timeScale + 0.001F);
 			gameObject.transform.position = pos; 
 			
 			// Once fully lowered, the hit state clears and GunScript is deactivated.
