@@ -105,9 +105,9 @@ public class SpawnObject
                 // free.
                 if (Objects[pos].GetComponent("HingeJoint"))
                 {
-                    HingeJoint[] axX = Objects[pos].GetComponents<HingeJoint>();
-                    foreach (HingeJoint xX in axX)
-                        Object.Destroy(xX);
+                    HingeJoint[] joints = Objects[pos].GetComponents<HingeJoint>();
+                    foreach (HingeJoint joint in joints)
+                        Object.Destroy(joint);
                 }
                 Objects[pos].SetActive(true);
                 lastSeek = pos + 1;
@@ -256,10 +256,10 @@ public class SpawnObject
             // Accelerate from a past use is set to zero and kept rather than removed.
             if (testMag > 0)
             {
-                Accelerate swag = o.GetComponent("Accelerate") as Accelerate;
-                if (swag == null)
-                    swag = o.AddComponent("Accelerate") as Accelerate;
-                swag.SetAcceleration(physics.AdditionalAcceleration*pixelRatio);
+                Accelerate accelerate = o.GetComponent("Accelerate") as Accelerate;
+                if (accelerate == null)
+                    accelerate = o.AddComponent("Accelerate") as Accelerate;
+                accelerate.SetAcceleration(physics.AdditionalAcceleration*pixelRatio);
             }
             else if (o.GetComponent("Accelerate") != null)
                 (o.GetComponent("Accelerate") as Accelerate).SetAcceleration(Vector3.zero);
@@ -337,14 +337,12 @@ public class SpawnObject
 	/// </summary>
 	public virtual void AddScriptToActive(string _script)
 	{
-	    int scriptsAdded = 0;
 	    int n = Objects.Length;
         for (int i = 0; i < n; i++)
         {
             if (Objects[i].activeSelf == true)
             {
                 Objects[i].AddComponent(_script);
-                scriptsAdded++;
             }
         }
 	}
@@ -659,16 +657,16 @@ public class SpawnObject
                     spawn.zDepth);
                 }
 
-                int trie = spawnTries;
+                int tries = spawnTries;
                 if(formation.Clump)
-                    while (trie > 0 && !TrySpawn(position, scale*0.5f, spawn.@object, spawn.DestructiveSpawn))
+                    while (tries > 0 && !TrySpawn(position, scale*0.5f, spawn.@object, spawn.DestructiveSpawn))
                     {
-                        trie--;
+                        tries--;
                     }
                 else
-                    while (trie > 0 && !TrySpawn(position, pixel * 0.5f, spawn.@object, spawn.DestructiveSpawn))
+                    while (tries > 0 && !TrySpawn(position, pixel * 0.5f, spawn.@object, spawn.DestructiveSpawn))
                     {
-                        trie--;
+                        tries--;
                     }
             }
             
@@ -696,17 +694,17 @@ public class SpawnObject
                             Screen.height + pixel*(y + 1) + spawn.YScatter*Screen.height,
                             spawn.zDepth + Random.value*5.0f);
 
-                float yScale = 1;
+                float sizeScale = 1;
 
                 // A random shrink of the smaller offset is applied to the whole size, and one axis
                 // is stretched again below.
                 if (spawn.ScaleXOffset < spawn.ScaleYOffset)
-                    yScale = 1 - Random.value*spawn.ScaleXOffset;
+                    sizeScale = 1 - Random.value*spawn.ScaleXOffset;
                 else
-                    yScale = 1 - Random.value * spawn.ScaleYOffset;
+                    sizeScale = 1 - Random.value * spawn.ScaleYOffset;
 
                 
-                scale *= yScale;
+                scale *= sizeScale;
 
                 var o = SpawnAnObject();
                 // With an empty pool this cell is skipped and the rest of the grid still tries.
