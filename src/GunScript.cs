@@ -374,8 +374,8 @@ public class GunScript : MonoBehaviour {
 		// with a width of 800 and 80 ammo, the step is 1600/81 ≈ 19.75, so piece 0 sits at about
 		// -780 and piece 79 at about +780.
 		float ammoWidth = (Screen.width*2)/(ammo+1);
-		for (int i = 0; i < (ammoMax); i++) {
-			ammoBar[i] = (GameObject)Instantiate(AmmoPiece, new Vector3(ammoWidth*((i*1f) + 1f) - Screen.width*1f,(0-Screen.height)*1f + 6*GameManager.pixelRatio(), 45), Quaternion.identity);
+		for (int i = 0; i < ammoMax; i++) {
+			ammoBar[i] = (GameObject)Instantiate(AmmoPiece, new Vector3(ammoWidth*(i + 1) - Screen.width,0-Screen.height + 6*GameManager.pixelRatio(), 45), Quaternion.identity);
 			ammoBar[i].transform.localScale = ammoBar[i].transform.localScale*scale;
 			Vector3 pos = ammoBar[i].transform.position;
 			// Pieces start hidden; UpdateAmmo reveals them.
@@ -384,9 +384,8 @@ public class GunScript : MonoBehaviour {
 		}
 		
 		@base = (GameObject)Instantiate(Base, gameObject.transform.position, Quaternion.identity);
-		int Lay = 40;
 		Vector3 basePos = @base.transform.position;
-		basePos.z = Lay;
+		basePos.z = 40;
 		@base.transform.position = basePos;
 		@base.transform.localScale *= GameManager.pixelRatio()*50;
 	}
@@ -627,8 +626,7 @@ public class GunScript : MonoBehaviour {
 			// BlockCannon drives the tutorial: 0 allows all fire, 1 blocks all, 2 blocks only
 			// heavy fire and clears the heavy request, 3 blocks only light fire.
 			if(tutorial) {
-				int dat = PreviewLabs.PlayerPrefs.GetInt("BlockCannon");
-				switch(dat) {
+				switch(PreviewLabs.PlayerPrefs.GetInt("BlockCannon")) {
 					case 0:
 						break;
 					case 1:
@@ -679,10 +677,9 @@ public class GunScript : MonoBehaviour {
 			} else { // Spit out a normal bullet
 				
 				if(!(lightFireTimer > 0)) {
-					GameObject a;
-					a = (SpawnBullet() as GameObject);
+					GameObject bullet = SpawnBullet();
 					
-					if(a == null)
+					if(bullet == null)
 						return;
 					
 					if(superAmmo)
@@ -704,12 +701,12 @@ public class GunScript : MonoBehaviour {
 					lightBulletsFired++;
 					shotFired = true;
 					
-					a.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
+					bullet.transform.position = new Vector3(transform.position.x, transform.position.y, -1);
 					float bulletScale = scale*6;
-					a.transform.localScale = new Vector3(bulletScale, bulletScale, bulletScale);
-					a.transform.rotation = transform.rotation;
-					a.rigidbody.velocity = new Vector3(fireDir.x*bulletSpeed,fireDir.y*bulletSpeed,0);
-					a.rigidbody.mass = scale*2;
+					bullet.transform.localScale = new Vector3(bulletScale, bulletScale, bulletScale);
+					bullet.transform.rotation = transform.rotation;
+					bullet.rigidbody.velocity = new Vector3(fireDir.x*bulletSpeed,fireDir.y*bulletSpeed,0);
+					bullet.rigidbody.mass = scale*2;
 					
 					if(!superAmmo)
 						ammo -= gunParams.LightBulletCost;
@@ -758,16 +755,14 @@ public class GunScript : MonoBehaviour {
 		for(int i = 0; i < num; i++) {
 			if(i <= displayAmmo) {
 				if(ammoBar[i].transform.position.x > Screen.width*5) {
-					float Xpos = ammoBar[i].transform.position.x - Screen.width*10;
 					Vector3 pos = ammoBar[i].transform.position;
-					pos.x = Xpos;
+					pos.x -= Screen.width*10;
 					ammoBar[i].transform.position = pos;
 				}
 			} else {
 				if(ammoBar[i].transform.position.x < Screen.width*5) {
-					float Xpos = ammoBar[i].transform.position.x + Screen.width*10;
 					Vector3 pos = ammoBar[i].transform.position;
-					pos.x = Xpos;
+					pos.x += Screen.width*10;
 					ammoBar[i].transform.position = pos;
 				}
 			}
