@@ -20,16 +20,11 @@ public class Clumping : MonoBehaviour {
 		
 		
 		// The hinge is limited to -90 to 90 degrees, with no bounce at min and 90 bounce at max.
-		int angleLimit = -90;
-
-		int minBounce = 0;
 		JointLimits limits = j.limits;
-		limits.min = angleLimit;
-		limits.minBounce = minBounce;
-		angleLimit = 90;
-		limits.max = angleLimit;
-		minBounce = 90;
-		limits.maxBounce = minBounce;
+		limits.min = -90;
+		limits.minBounce = 0;
+		limits.max = 90;
+		limits.maxBounce = 90;
 		j.limits = limits;
 		
 		}

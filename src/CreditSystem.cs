@@ -10,10 +10,10 @@ public class CreditSystem : MonoBehaviour
    /// Called on creation.
    public virtual void Start() {
       // Every message is restricted and skinned with the shared text instance and no game manager.
-      foreach(MessageDisplay _ in credits) {
-         _.restrict = true;
-         _.restrictAll = true;
-         _.SetSkin(new GUIStyle(), textInstance, null);
+      foreach(MessageDisplay credit in credits) {
+         credit.restrict = true;
+         credit.restrictAll = true;
+         credit.SetSkin(new GUIStyle(), textInstance, null);
       }
    }
    /// Show the credits.
@@ -21,9 +21,9 @@ public class CreditSystem : MonoBehaviour
       showing = true;
       // Opening the credits marks the player as a supporter.
       PreviewLabs.PlayerPrefs.SetInt("Supporter", 1);
-      foreach(MessageDisplay _ in credits) {
-         _.SetColor(((GetComponent("MainMenu") as MainMenu).GetColor()));
-         _.fadeIn();
+      foreach(MessageDisplay credit in credits) {
+         credit.SetColor((GetComponent("MainMenu") as MainMenu).GetColor());
+         credit.fadeIn();
       }
    }
    /// Called every frame.
@@ -31,14 +31,14 @@ public class CreditSystem : MonoBehaviour
       if(showing) {
          // showing ends up as the state of the last message only.
          showing = false;
-         foreach(MessageDisplay _ in credits) {
-            _.Update();
-            showing = _.IsShowing();
+         foreach(MessageDisplay credit in credits) {
+            credit.Update();
+            showing = credit.IsShowing();
          }
          // Another component requests closing through this preference; it is cleared so the
          // fade-out runs once.
          if(PreviewLabs.PlayerPrefs.GetInt("CloseCredits") == 1) {
-            foreach(MessageDisplay _ in credits) _.fadeOut();
+            foreach(MessageDisplay credit in credits) credit.fadeOut();
             PreviewLabs.PlayerPrefs.SetInt("CloseCredits", 0);
          }
       }
@@ -50,7 +50,7 @@ public class CreditSystem : MonoBehaviour
          // GUI alpha is zeroed before drawing.
          guiColor.a = 0;
          GUI.color = guiColor;
-         foreach(MessageDisplay _ in credits) _.Draw();
+         foreach(MessageDisplay credit in credits) credit.Draw();
       }
    }
 }

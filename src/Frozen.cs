@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Frozen : MonoBehaviour
 {   
-   private float originalFriction;
+   private float originalDrag;
    private float originalMass;
    private bool wasHit;
 
@@ -12,7 +12,7 @@ public class Frozen : MonoBehaviour
    {
       // Drag and mass are saved so OnDestroy can restore them.
       gameObject.rigidbody.velocity *= 0;
-      originalFriction = gameObject.rigidbody.drag;
+      originalDrag = gameObject.rigidbody.drag;
       gameObject.rigidbody.drag = 0;
       originalMass = gameObject.rigidbody.mass;
       gameObject.rigidbody.mass *= 0.1f;
@@ -30,7 +30,7 @@ public class Frozen : MonoBehaviour
    
    public virtual void OnDestroy()
    {
-      gameObject.rigidbody.drag = originalFriction;
+      gameObject.rigidbody.drag = originalDrag;
       gameObject.rigidbody.mass = originalMass;
    }
    

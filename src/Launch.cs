@@ -63,10 +63,9 @@ public class Launch : MonoBehaviour
         else
             PlayerPrefs.SetInt("TrialVersion",0);
 
-        int i = 0;
         // Sets each of worlds 0-9 to level 100 on every launch, which is above any button index
         // drawn in World.
-        for(;i<10;i++)
+        for(int i = 0; i < 10; i++)
             PlayerPrefs.SetInt("World" + i + "Level",100);
         PlayerPrefs.SetInt("Launches",PlayerPrefs.GetInt("Launches") + 1);
         // pointsBoost is added on every launch, not just the first.

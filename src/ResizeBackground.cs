@@ -26,7 +26,7 @@ public class ResizeBackground : MonoBehaviour
 		if(updated) return;
 		// Runs once per Resize; a texture 512 wide on a 480-pixel screen gives a factor of
 		// 480*2.1/512, about 1.97.
-		this.transform.localScale = this.transform.localScale * (Screen.width * 2.1f / (1.0f * renderer.sharedMaterial.mainTexture.width));
+		this.transform.localScale = this.transform.localScale * (Screen.width * 2.1f / renderer.sharedMaterial.mainTexture.width);
 		updated = true;
 	}
 	
@@ -42,9 +42,8 @@ public class ResizeBackground : MonoBehaviour
 		scale = this.transform.localScale;
 		scale.y = oldY;
 		this.transform.localScale = scale;
-		int altX = 1;
 		scale = this.transform.localScale;
-		scale.z = altX;
+		scale.z = 1;
 		this.transform.localScale = scale;
 		updated = false;
 	}

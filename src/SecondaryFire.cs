@@ -23,8 +23,7 @@ public class SecondaryFire : MonoBehaviour
 	
 	public virtual void Fire()
 	{
-		GameObject bullet;
-		bullet = this.SpawnBullet();
+		GameObject bullet = this.SpawnBullet();
 		if(bullet == null)
 		{
 			return;

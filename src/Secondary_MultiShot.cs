@@ -12,9 +12,7 @@ public class Secondary_MultiShot : SecondaryFire
 	
 	public override void Fire()
 	{
-		GameObject bullet;
-		bullet = null;
-		bullet = this.SpawnBullet();
+		GameObject bullet = this.SpawnBullet();
 		if(bullet == null)
 		{
 			return;

@@ -24,12 +24,11 @@ public class ShieldPieceScript : MonoBehaviour
 	
 	public void Repulse(GameObject _gameObject)
 	{
-		GameObject o = _gameObject;
-		Vector3 vector = o.transform.position - this.gameObject.transform.position;
+		Vector3 vector = _gameObject.transform.position - this.gameObject.transform.position;
 		Vector2 dirVec = new Vector2(vector.x, vector.y);
 		// The push is away from the piece's centre and divided by mass, so heavier bullets deflect
 		// less.
-		o.rigidbody.velocity = o.rigidbody.velocity + (Vector3)(dirVec * 10 / o.rigidbody.mass);
+		_gameObject.rigidbody.velocity = _gameObject.rigidbody.velocity + (Vector3)(dirVec * 10 / _gameObject.rigidbody.mass);
 	}
 	
 }

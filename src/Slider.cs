@@ -87,9 +87,8 @@ public class Slider : MonoBehaviour
         if ((collision.gameObject.rigidbody != null))
         {
             Vector3 v;
-            var index = 0;
             var contacts = collision.contacts;
-            for (; index < contacts.Length; index++)
+            for (var index = 0; index < contacts.Length; index++)
             {
                 ContactPoint p = contacts[index];
                 // Only contacts with mostly vertical normals (|x| < 0.7) nudge the wall; side hits
@@ -137,9 +136,8 @@ public class Slider : MonoBehaviour
     {
         // Vertical velocity is reset every frame, so the fall speed is constant whatever
         // collisions do.
-        float newVelocity = -speed;
         Vector3 velocity = rigidbody.velocity;
-        velocity.y = newVelocity;
+        velocity.y = -speed;
         rigidbody.velocity = velocity;
         Align();
         if (centerSpeed > 0)

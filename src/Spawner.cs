@@ -88,10 +88,10 @@ public class Spawner {
 	
 	//Preserve objects for the bullet level
 	public virtual Array PreserveObjects() {
-		Array tA = new Array();
+		Array preserved = new Array();
 		foreach (SpawnObject obj in objects)
-			tA = tA.Concat(obj.PreserveObjects());
-		return tA;
+			preserved = preserved.Concat(obj.PreserveObjects());
+		return preserved;
 	}
 	
 	//Hides the Objects so next scene doesn't freeze.
@@ -222,10 +222,10 @@ public class Spawner {
 			if (currDelay <= 0) {
 				// Each precise spawn fires once its delay runs out, and its own delay then sets
 				// the wait before the next one.
-				GameObject tObj = objects[currPrecisionSpawn.spawnMode].SpawnPrecise(	currPrecisionSpawn.x, currPrecisionSpawn.y, 
+				GameObject spawned = objects[currPrecisionSpawn.spawnMode].SpawnPrecise(	currPrecisionSpawn.x, currPrecisionSpawn.y, 
 																			currPrecisionSpawn.xScale, currPrecisionSpawn.yScale);
 				if (currPrecisionSpawn.tagged)
-					taggedObjects.Add(tObj);
+					taggedObjects.Add(spawned);
 				currDelay = currPrecisionSpawn.delay;
 				currPrecisionIndex++;
 				if (currPrecisionIndex >= currSequence.precisionSpawns.Length)

@@ -85,11 +85,11 @@ public class Straightline : MonoBehaviour {
 		rigidbody.angularVelocity = Vector3.zero;
 		
 		//Face Direction
-		bool greenZero = Vector3.Dot(this.transform.up, newUp) == 0;
+		bool upPerpendicular = Vector3.Dot(this.transform.up, newUp) == 0;
 		
 		// Turns only when the target is more than 0.1 to either side, or exactly perpendicular,
 		// which stops jitter near straight ahead.
-		if (Vector3.Dot(this.transform.right, newUp) > .1f || greenZero) {
+		if (Vector3.Dot(this.transform.right, newUp) > .1f || upPerpendicular) {
 			this.transform.up = Vector3.Lerp(this.transform.up,newUp,0.2f);
 		
 		} else if (Vector3.Dot(this.transform.right, newUp) < -.1f) {

@@ -14,10 +14,9 @@ public class SwitchToUpward : MonoBehaviour {
 		hitColor.g = 1f;
 		renderer.material.color = hitColor;
 		if (rigidbody.velocity.y < 0){
-			float tGVelocity = rigidbody.velocity.y * -1;
-			Vector3 velIncrement = rigidbody.velocity;
-			velIncrement.y = tGVelocity;
-			rigidbody.velocity = velIncrement;
+			Vector3 velocity = rigidbody.velocity;
+			velocity.y = rigidbody.velocity.y * -1;
+			rigidbody.velocity = velocity;
 		}
 		}
 	}

@@ -158,8 +158,8 @@ public class TutorialManager : MonoBehaviour
 
                 // A retry rewinds the step counter by two so the message before the failed step
                 // plays again, e.g. Tutorial 5 becomes 3, and 1 becomes 0.
-                var subtraction = PlayerPrefs.GetInt("Tutorial");
-                PlayerPrefs.SetInt("Tutorial", (subtraction < 2) ? 0 : subtraction - 2);
+                var currentTut = PlayerPrefs.GetInt("Tutorial");
+                PlayerPrefs.SetInt("Tutorial", (currentTut < 2) ? 0 : currentTut - 2);
 				
 				currMessage.BlockCannon();
 				gm.Reset();
