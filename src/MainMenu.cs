@@ -452,7 +452,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 			if(gameoverAlpha > 0){ // show the retry and the exit buttons being with the gameover screen is on
 				// Outside a normal run the game-over layer is held at zero, so these labels never
 				// show during a tutorial.
-				bool isInfinite = PlayerPrefs.GetInt("TutorialOn") == 0 ? true : false;
+				bool isInfinite = PlayerPrefs.GetInt("TutorialOn") == 0;
 				if(isInfinite == false)
 					gameoverAlpha = 0;
 				textAlpha = gameoverAlpha;
@@ -572,7 +572,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 				// music button - allow it to be pressed only when in game or in themeUI but not level select
 				if(DrawButton(MusicTexture, 0, 0, 1, false, true) && gm.IsPlaying()){
 					PlayerPrefs.SetInt("Mute", PlayerPrefs.GetInt("Mute") == 0 ? 1 : 0);
-					musicPlaying = PlayerPrefs.GetInt("Mute") == 0 ? true : false;
+					musicPlaying = PlayerPrefs.GetInt("Mute") == 0;
 					if(!musicPlaying){
 						FlurryBinding.logEvent("Mute", false);
 						// The current volume is saved before it is zeroed, so unmuting restores
@@ -823,7 +823,7 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 	public virtual void SetMusic() {
 		if(musicPlaying)
 			PlayerPrefs.SetFloat("LastVolume", PlayerPrefs.GetFloat("Volume"));
-		musicPlaying = PlayerPrefs.GetInt("Mute") == 0 ? true : false;
+		musicPlaying = PlayerPrefs.GetInt("Mute") == 0;
 		PlayerPrefs.SetFloat("Volume", !musicPlaying ? 0 : PlayerPrefs.GetFloat("LastVolume"));
 		MusicTexture = !musicPlaying ? musicOff : musicOn;
 	}

@@ -127,7 +127,7 @@ public class ThemeUI : MonoBehaviour {
 	public virtual void Setup() {
 		lastTouch	= new Vector2(-999, -999);
 		xOffset		= (slideOffset * slides[0].image.width);
-		menuOn 		= PreviewLabs.PlayerPrefs.GetInt("ThemeMenu") == 1 ? true : false;
+		menuOn 		= PreviewLabs.PlayerPrefs.GetInt("ThemeMenu") == 1;
 		
 		// Picks a button style by screen width: under 500, under 1000, else the largest. skin must
 		// hold at least three entries.
@@ -162,7 +162,7 @@ public class ThemeUI : MonoBehaviour {
 		// Flips the stored flag between 0 and 1, then rereads it so menuOn always matches what was
 		// saved.
 		PreviewLabs.PlayerPrefs.SetInt("ThemeMenu",(PreviewLabs.PlayerPrefs.GetInt("ThemeMenu")) == 0 ? 1 : 0);
-		menuOn				= PreviewLabs.PlayerPrefs.GetInt("ThemeMenu") == 1 ? true : false;
+		menuOn				= PreviewLabs.PlayerPrefs.GetInt("ThemeMenu") == 1;
 		// Clearing the selection makes OnGUI pick and apply a centred slide again the next time it
 		// draws.
 		selectedSlide		= null;
@@ -416,10 +416,9 @@ public class ThemeUI : MonoBehaviour {
 			}
 			
 			if(!theme) {
-				var time		= 0;
 				// Best time is kept per player alias ("System" when not signed in), leaderboard
 				// and difficulty mode, in seconds.
-				time			= PreviewLabs.PlayerPrefs.GetInt((!GameCenterBinding.isPlayerAuthenticated() ? "System": GameCenterBinding.playerAlias()) + "HighTime" + slides[index].themeLeaderboard + PreviewLabs.PlayerPrefs.GetInt("DifficultyMode"));
+				var time		= PreviewLabs.PlayerPrefs.GetInt((!GameCenterBinding.isPlayerAuthenticated() ? "System": GameCenterBinding.playerAlias()) + "HighTime" + slides[index].themeLeaderboard + PreviewLabs.PlayerPrefs.GetInt("DifficultyMode"));
 				
 				scoreMessage.fadeIn();
 				if(Mathf.Abs(xDrawOffset) < Screen.width / 3) {
