@@ -333,8 +333,8 @@ public class LevelSelectScreen : MonoBehaviour {
 			GUI.color = tempColor;
 			
 			// Draw returns the chosen button index, or -1 when none was pressed.
-			int ub = CurrWorld.Draw(Button, ButtonPadding, skin[skinIndex], xOffset*2); 
-			if(ub > -1) {
+			int chosenIndex = CurrWorld.Draw(Button, ButtonPadding, skin[skinIndex], xOffset*2); 
+			if(chosenIndex > -1) {
 					// Starting a level resets per-level counters and recentres this object before
 					// play.
 					if(!gm.IsPlaying()) {

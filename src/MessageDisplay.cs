@@ -88,12 +88,7 @@ public partial class MessageDisplay {
 	public virtual bool  IsShowing ()
     {
 		// Counts as showing while it is still fading out with alpha above 0.
-		System.Boolean showIt = show;
-		if(showIt == false)
-        {
-			showIt = fadeAlpha > 0;
-		}
-		return showIt;
+		return show || fadeAlpha > 0;
 	}
 	
 	public virtual void  CreateTextObject ()
@@ -114,7 +109,6 @@ public partial class MessageDisplay {
 		// Starts fully transparent; its alpha is set by fading elsewhere.
 		textObject.renderer.material.color = new Color(0, 0, 0, 0);
 		textMesh.text = text;
-		return ;
 	}
 	
 	public virtual void  SetSkin (GUIStyle _skin, GameObject _textObject, GameManager _gm)
@@ -349,7 +343,6 @@ public partial class MessageDisplay {
 		// Positions are computed, but nothing is drawn until SetSkin has supplied a skin.
 		if(skin == null) return ;
 		if(image != null) GUI.DrawTexture(new Rect(finalX, finalY, width, height), image);
-		return ;
 	}
 	
 	public virtual void  DrawLogo (Texture2D image, float x, float y, float scale, bool bottom, bool right)
@@ -368,7 +361,6 @@ public partial class MessageDisplay {
 		if(right) finalX = Screen.width - (width + finalX);
 		
 		GUI.Label(new Rect(finalX, finalY, width, height), image, skin);
-		return ;
 	}
 	
 	public virtual bool  DrawButton (float x, float y, float width, float height)
@@ -384,20 +376,20 @@ public partial class MessageDisplay {
 		float finalX = x * generalRatio * ((restrictAll)?maxSize : 1) + Screen.width / 2 - width / 2;
 		float finalY = y * generalRatio * maxSize - height / 2 + Screen.height / 2;
 
-		bool isTrue;
+		bool pressed;
 		
 		// A hidden button still receives clicks; its alpha is forced to 0 and it gets an empty
 		// style.
-		if(button.show) isTrue = GUI.Button(new Rect(finalX, finalY, width, height), null as Texture2D);
+		if(button.show) pressed = GUI.Button(new Rect(finalX, finalY, width, height), null as Texture2D);
 		else
         {
 			Color guiColor = GUI.color;
 			guiColor.a = 0;
 			GUI.color = guiColor;
-			isTrue = GUI.Button(new Rect(finalX, finalY, width, height), null as Texture2D, new GUIStyle());
+			pressed = GUI.Button(new Rect(finalX, finalY, width, height), null as Texture2D, new GUIStyle());
 		}
 		
-		return isTrue;
+		return pressed;
 	}
 
 	public virtual void  DrawTexture (Texture2D image, float x, float y, float width, float height, float scale, bool bottom, bool right, bool native)
@@ -420,7 +412,6 @@ public partial class MessageDisplay {
 		if(right) finalX = Screen.width / 2 - (width / 2 + finalX);
 		
 		GUI.DrawTexture(new Rect(finalX, finalY, width, height), image);
-		return ;
 	}
 	
 	public virtual void  SetColor (Color _color)
@@ -430,10 +421,10 @@ public partial class MessageDisplay {
 		// Applies the new colour's RGB to the text but keeps its current fade alpha.
 		if(textObject != null)
         {
-			float go = textObject.renderer.material.color.a;
+			float alpha = textObject.renderer.material.color.a;
 			textObject.renderer.material.color = _color;
 			Color textColor = textObject.renderer.material.color;
-			textColor.a = go;
+			textColor.a = alpha;
 			textObject.renderer.material.color = textColor;
 		}
 	}

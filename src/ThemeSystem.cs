@@ -300,14 +300,14 @@ public class ThemeSystem : MonoBehaviour {
 			// Once set, the check is skipped for good.
 			if (PlayerPrefs.GetInt("AllOver15") == 0){
 				for(int y = 0; y < 3; y++){
-					bool tempBool = true;
+					bool allOver = true;
 					foreach(GameObject themeTester in Themes){
 						Theme thisTheme = (themeTester.GetComponent("ThemeScript") as ThemeScript).theme;
 						if(PlayerPrefs.GetInt((GameCenterBinding.isPlayerAuthenticated()? GameCenterBinding.playerAlias() : "System") + "HighTime" + thisTheme.GamecenterBoardID + y) < 900){
-							tempBool = false;
+							allOver = false;
 						}
 					}
-					if(tempBool){
+					if(allOver){
 						PlayerPrefs.SetInt("AllOver15", 1);
 					}
 				}
@@ -355,27 +355,21 @@ public class ThemeSystem : MonoBehaviour {
 		
 		public virtual IEnumerator LoadExternalThemes (){
 			
-			WWW www;
-			string url;
-			url = "http://themes.example/files/Theme.assetbundle";
-			www = new WWW(url);	
+			string url = "http://themes.example/files/Theme.assetbundle";
+			WWW www = new WWW(url);	
 			
 			yield return www;
 			
-			AssetBundle bundle;
-			GameObject obj;
-			ThemeScript texture;
-			
-			bundle = www.assetBundle;
+			AssetBundle bundle = www.assetBundle;
 			
 			if (bundle != null){
 			
-				obj = bundle.Load("PsychoTheme") as GameObject;
+				GameObject obj = bundle.Load("PsychoTheme") as GameObject;
 				obj.name = "PsychoDL";
-				texture = obj.GetComponent("ThemeScript") as ThemeScript;
+				ThemeScript script = obj.GetComponent("ThemeScript") as ThemeScript;
 				
 				
-				ThemeObject[] objs = texture.theme.Objects;
+				ThemeObject[] objs = script.theme.Objects;
 				// The downloaded theme borrows prefabs from the first theme's objects by position.
 				// It assumes the first theme has at least as many objects.
 				ThemeObject[] coll = ((Themes[0] as GameObject).GetComponent("ThemeScript") as ThemeScript).theme.Objects;

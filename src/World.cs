@@ -87,7 +87,7 @@ public class World
         // 960.
         pixelRatio = Screen.width/480f * .5f;
 
-        bool enabled = false;
+        bool dimmed = false;
 
         float guiAlpha = GUI.color.a;
 
@@ -115,9 +115,9 @@ public class World
 			{
                 // Every button from the first index above the saved level onward is dimmed, and
                 // clicks on it are ignored.
-                if(PlayerPrefs.GetInt("World" + themeIndex + "Level") < i && !enabled)
+                if(PlayerPrefs.GetInt("World" + themeIndex + "Level") < i && !dimmed)
                 {
-                    enabled = true;
+                    dimmed = true;
                     guiAlpha = GUI.color.a;
                     GUI.color = new Color(0.5f,0.5f,0.5f,guiAlpha * 0.5f);
                 }
@@ -127,7 +127,7 @@ public class World
 
                 // Returns 0 once a level is picked and -1 when nothing is picked; Setup rebuilds
                 // Levels first.
-                if(GUI.Button(R, button, skin) && !enabled)
+                if(GUI.Button(R, button, skin) && !dimmed)
 				{
 					Setup();
 					ChangeLevel(i);
@@ -165,7 +165,7 @@ public class World
 	{
         pixelRatio = Screen.width/480f * .5f;
         
-        bool enabled = false;
+        bool dimmed = false;
         
         float guiAlpha = GUI.color.a;
         
@@ -188,16 +188,16 @@ public class World
 			int i = 0;
 			while(i < this.Levels.length && PlayerPrefs.GetInt("ShopMenu") == 0)
 			{
-                if(PlayerPrefs.GetInt("World" + themeIndex + "Level") < i && !enabled)
+                if(PlayerPrefs.GetInt("World" + themeIndex + "Level") < i && !dimmed)
                 {
-                    enabled = true;
+                    dimmed = true;
                     guiAlpha = GUI.color.a;
                     GUI.color = new Color(0.5f,0.5f,0.5f,guiAlpha * 0.5f);
                 }
 
                 R = new Rect(buttonXOffset + (i % 5) * buttonSize + Screen.width + Offset*pixelRatio, buttonYStart * pixelRatio + (i/5) * buttonSize,button.width * pixelRatio,button.height * pixelRatio);
                         
-                if(GUI.Button(R, button, skin) && !enabled)
+                if(GUI.Button(R, button, skin) && !dimmed)
 				{
                     Setup();
 					ChangeLevel(i);
