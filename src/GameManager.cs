@@ -130,8 +130,7 @@ public class GameManager : MonoBehaviour {
 	public static float pixelRatio(){
 		
 		//Original is 480 px wide, standard scale
-		float ratio = Screen.width / 480.0f * 2;
-		return ratio;	
+		return Screen.width / 480.0f * 2;
 	}
 	
 	public void LoadSong(AudioClip song, AudioClip _bulletSong){
@@ -250,8 +249,8 @@ public class GameManager : MonoBehaviour {
 		}
 		scoreMessage.SetSkin(null,TimerFont,null);
 
-		if(@playHash == null)
-			@playHash = new Dictionary<string,String>();
+		if(playHash == null)
+			playHash = new Dictionary<string,String>();
 		
 		StartCoroutine(LoginMessages());
 	}
@@ -528,8 +527,8 @@ public class GameManager : MonoBehaviour {
 
 			float newPoints = 0;
 			int finalPoints = 0;
-			int bulletsPenalty = 0;
-			int extraBulletsPenalty = 0;
+			int bonus = 0;
+			int overtimePenalty = 0;
 
 			int bulletsUsed = PreviewLabs.PlayerPrefs.GetInt("BulletsFired");
 
@@ -540,27 +539,27 @@ public class GameManager : MonoBehaviour {
 			// The time bonus grows with the square of whole minutes, and past two minutes the
 			// square of the minutes beyond 120 s is taken off. At 300 s: 5*5 = 25, minus 3*3 = 9,
 			// leaves 16, which becomes 160 after the times ten below.
-			bulletsPenalty = ((Mathf.RoundToInt(GameTimer)/60) * (Mathf.RoundToInt(GameTimer)/60));
+			bonus = ((Mathf.RoundToInt(GameTimer)/60) * (Mathf.RoundToInt(GameTimer)/60));
 			
 			if(GameTimer > 120){
-				extraBulletsPenalty = ((Mathf.RoundToInt(GameTimer-120) / 60) * (Mathf.RoundToInt(GameTimer-120)/60));
-				bulletsPenalty-=extraBulletsPenalty;
+				overtimePenalty = ((Mathf.RoundToInt(GameTimer-120) / 60) * (Mathf.RoundToInt(GameTimer-120)/60));
+				bonus-=overtimePenalty;
 			}
 			
-			bulletsPenalty *= 10;
+			bonus *= 10;
 			
 			// Firing fewer than 60 bullets per whole minute adds 50 per minute; fewer than 90 adds
 			// 25 per minute. Both use integer division, so under 60 s neither band can add
 			// anything.
 			if(bulletsUsed < ((Mathf.RoundToInt(GameTimer) / 60) * 60))
-				bulletsPenalty += 50 * Mathf.RoundToInt(GameTimer) / 60;
+				bonus += 50 * Mathf.RoundToInt(GameTimer) / 60;
 			else if(bulletsUsed < ((Mathf.RoundToInt(GameTimer) / 60) * 90))
-				bulletsPenalty += 25 * Mathf.RoundToInt(GameTimer) / 60;
+				bonus += 25 * Mathf.RoundToInt(GameTimer) / 60;
 
 			
 			// Difficulty scales the payout by 1, 1.5 or 2 for modes 0, 1 and 2, and the result is
 			// cut down to a multiple of ten: (120 + 160) * 1.5 = 420.
-			newPoints = Mathf.RoundToInt((finalPoints + bulletsPenalty) * ((PreviewLabs.PlayerPrefs.GetInt("DifficultyMode")  * 0.5f) + 1));
+			newPoints = Mathf.RoundToInt((finalPoints + bonus) * ((PreviewLabs.PlayerPrefs.GetInt("DifficultyMode")  * 0.5f) + 1));
 			newPoints -= (newPoints % 10);
 			
 			// Balls are banked only outside level mode and outside the tutorial; the stored total
@@ -709,8 +708,8 @@ public class GameManager : MonoBehaviour {
 
 
 		
-		if(@playHash == null)
-			@playHash = new Dictionary<string,String>();
+		if(playHash == null)
+			playHash = new Dictionary<string,String>();
 		playHash.Clear();
 		playHash.Add("Theme",PreviewLabs.PlayerPrefs.GetString("CurrentTheme"));
 		string difficulty = null;
@@ -801,9 +800,8 @@ public class GameManager : MonoBehaviour {
 		// playing.
 		if(gameover || (TimerMaterial.color.a > 0 && !playing)){
 			if( TimerMaterial.color.a > 0){
-				float newAlpha = TimerMaterial.color.a - Time.deltaTime;
 				Color newColor = TimerMaterial.color;
-				newColor.a = newAlpha;
+				newColor.a -= Time.deltaTime;
 				TimerMaterial.color = newColor;
 			}
 		}
@@ -854,23 +852,20 @@ public class GameManager : MonoBehaviour {
 		if(PreviewLabs.PlayerPrefs.GetInt("Level") == 0){
 			if(PreviewLabs.PlayerPrefs.GetInt("TutorialOn") == 0 || (PreviewLabs.PlayerPrefs.GetInt("HideClock") == 0 && tTimer > 1)){
 				if(TimerMaterial.color.a < 1){
-					float newAlpha = TimerMaterial.color.a + Time.deltaTime;
 					Color newColor = TimerMaterial.color;
-					newColor.a = newAlpha;
+					newColor.a += Time.deltaTime;
 					TimerMaterial.color = newColor;
 				}
 			}
 			else if(PreviewLabs.PlayerPrefs.GetInt("TutorialOn") != 0 || tTimer <= 1){
 				if(PreviewLabs.PlayerPrefs.GetInt("HideClock") == 1){
-					float newAlpha = 0;
 					Color newColor = TimerMaterial.color;
-					newColor.a = newAlpha;
+					newColor.a = 0;
 					TimerMaterial.color = newColor;
 				}
 				if(TimerMaterial.color.a > 0){
-					float newAlpha = TimerMaterial.color.a - Time.deltaTime;
 					Color newColor = TimerMaterial.color;
-					newColor.a = newAlpha;
+					newColor.a -= Time.deltaTime;
 					TimerMaterial.color = newColor;
 				}
 			}
