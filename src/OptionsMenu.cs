@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 [System.Serializable]
 public class ToggleOption
@@ -45,10 +44,8 @@ public class OptionsMenu : MonoBehaviour
 	{
 		PIXEL_RATIO = GameManager.pixelRatio();
 		SetButtons();
-		IEnumerator enumerator = options.GetEnumerator();
-		while(enumerator.MoveNext())
+		foreach(MessageDisplay option in options)
 		{
-			MessageDisplay option = (MessageDisplay)enumerator.Current;
 			option.restrict = true;
 			option.restrictAll = true;
 			option.SetSkin(new GUIStyle(), textInstance, null);
@@ -74,22 +71,18 @@ public class OptionsMenu : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		IEnumerator enumerator = options.GetEnumerator();
-		while(enumerator.MoveNext())
+		foreach(MessageDisplay option in options)
 		{
-			MessageDisplay option = (MessageDisplay)enumerator.Current;
 			option.Draw();
 		}
 	}
 
 	public virtual void Update()
 	{
-		IEnumerator enumerator = options.GetEnumerator();
 		if( showing )
 		{
-			while(enumerator.MoveNext())
+			foreach(MessageDisplay option in options)
 			{
-				MessageDisplay option = (MessageDisplay)enumerator.Current;
 				// showing ends up holding only the last option's state, so the loop stops running
 				// once that option has finished fading.
 				showing = option.IsShowing();
@@ -141,10 +134,8 @@ public class OptionsMenu : MonoBehaviour
 		PreviewLabs.PlayerPrefs.SetInt("Options", (PreviewLabs.PlayerPrefs.GetInt("Options") != 0) ? 0 : 1);
 		menuOn = PreviewLabs.PlayerPrefs.GetInt("Options") == 1;
 		SetButtons();
-		IEnumerator enumerator = options.GetEnumerator();
-		while(enumerator.MoveNext())
+		foreach(MessageDisplay option in options)
 		{
-			MessageDisplay option = (MessageDisplay)enumerator.Current;
 			if( menuOn )
 			{
 				option.fadeIn();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 [System.Serializable]
 public class Shard
@@ -74,13 +73,8 @@ public class Powerup : MonoBehaviour
 		icon = new GameObject[2];
 		int iconCtr = 0;
 		int shardCtr = 0;
-		Transform child;
-		object obj;
-		IEnumerator enumerator = transform.GetEnumerator();
-		while(enumerator.MoveNext())
+		foreach(Transform child in transform)
 		{
-			obj = enumerator.Current;
-			child = obj as Transform;
 			if( child.name == "Cracks" )
 			{
 				crackLayer = child.gameObject;
