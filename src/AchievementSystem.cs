@@ -99,7 +99,6 @@ public class AchievementSystem {
 			achievementIcon.position = achievementIconOrig + achievementOffset +  new Vector2(defaultOffset, 0);
 			achievementBack.position = achievementBackOrig + achievementOffset +  new Vector2(defaultOffset, 0);
 			
-			i = 0;
 			if(globalAchievements != null) {
 				 for(i = 0; i < globalAchievements.Length; i++) {
 					AddAchievement(globalAchievements[i].GetComponent("Achievement") as Achievement);
@@ -110,12 +109,10 @@ public class AchievementSystem {
 			// the round-robin in Update.
 			numAchievements = achievements.length;
 			
-						int index = 0;
 			for(i = 0; i < numAchievements; i++) {
 								
 								
 				if(achievements[i] != null) {
-						index++;
 					(achievements[i] as Achievement).Reset();
 					(achievements[i] as Achievement).RegisterDisplay(displayStack);
 					if(testDisplay) {displayStack.Push((achievements[i] as Achievement).displayItem);}

@@ -217,10 +217,8 @@ public class LevelSelectScreen : MonoBehaviour {
 		
 		if(gm.IsGameOver() && PlayerPrefs.GetInt("Level") == 1) {
 			levelPostTimer += Time.deltaTime;
-			int fadeVal = 1;
-			
 			Color tempFadeColor = GUI.color;
-			tempFadeColor.a = fadeVal;
+			tempFadeColor.a = 1;
 			GUI.color = tempFadeColor;
 			
 			// A null scoreString, which Clear sets, means the summary has not been built yet for
@@ -245,9 +243,7 @@ public class LevelSelectScreen : MonoBehaviour {
 			if(levelPostTimer < scoreTimeDiv)
 				displayScoreString = scoreString + (Mathf.RoundToInt( Mathf.Lerp(0,score,levelPostTimer/(float)scoreTimeDiv)));
 			
-				Color tempColor;
-				
-				tempColor = GUI.color;
+				Color tempColor = GUI.color;
 				tempColor.a = levelPostAlpha;
 				GUI.color = tempColor;
 				
@@ -296,9 +292,7 @@ public class LevelSelectScreen : MonoBehaviour {
 			
 				float levelTextX = ( 960-(levelLabel.width+completeLabel.width) )*0.5f;
 				
-				Color tempColor;
-				
-				tempColor = GUI.color;
+				Color tempColor = GUI.color;
 				tempColor.a = levelPostAlpha;
 				GUI.color = tempColor;
 
@@ -309,8 +303,7 @@ public class LevelSelectScreen : MonoBehaviour {
 				
 				GUI.color = GUIcolor;
 		
-				Color tempScoreColor;
-				tempScoreColor = GUI.color;
+				Color tempScoreColor = GUI.color;
 				// The score label's alpha is the product of both fades. Its own fade starts at -1,
 				// so it stays hidden for the first half of the 2-second intro.
 				tempScoreColor.a = levelPostScoreAlpha*levelPostAlpha;

@@ -509,9 +509,8 @@ using PlayerPrefs = PreviewLabs.PlayerPrefs;
 				}
 				else{
 					// hide the final text if tutorial or level mode
-					int tempAlpha = 0;
 					Color gameoverTextColor = finalTimeText.renderer.material.color;
-					gameoverTextColor.a = tempAlpha;
+					gameoverTextColor.a = 0;
 					finalTimeText.renderer.material.color = gameoverTextColor;
 				}
 			}

@@ -125,9 +125,8 @@ public class Powerup : MonoBehaviour
 				sharded = true;
 				shardAlpha = 1;
 				// Hack to hide powerup frame
-				float offset = 9000;
 				Vector3 position = gameObject.transform.position;
-				position.z = offset;
+				position.z = 9000;
 				gameObject.transform.position = position;
 				for( ctr = 0; ctr < 4; ctr++ )
 				{

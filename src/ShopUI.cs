@@ -157,38 +157,36 @@ public class ShopUI : MonoBehaviour
             cannonOffset--;
         }
         GUI.color = this.frostColor;
-        float opacity = GUI.color.a * menuAlpha;
         Color clr = GUI.color;
-        clr.a = opacity;
+        clr.a *= menuAlpha;
         GUI.color = clr;
         DrawFullScreen(frostTexture);
         GUI.color = Color.white;
-        float opacity1 = menuAlpha;
         Color clr1 = GUI.color;
-        clr1.a = opacity1;
+        clr1.a = menuAlpha;
         GUI.color = clr1;
         DrawLabel(background, 0, 0, scale, false, false);
         if (this.cannonMode)
         {
             DrawLabel(cannon, 0, (100 * scale), scale, false, false);
             var i = 0;
-            var y = 0;
+            var index = 0;
             for (i = 0; i < this.numCannons && i < cannons.Length; i++)
             {
                 // Modulo by cannons.Length lets the visible window wrap around either end of the
                 // array; a step back this frame leaves cannonOffset at -1 until the next wrap.
-                y = (i + cannonOffset + cannons.Length) % cannons.Length;
+                index = (i + cannonOffset + cannons.Length) % cannons.Length;
                 // Normalises each gun image to a 128-pixel width regardless of its source size.
-                float newScale = (128f / cannons[y].image.width);
+                float newScale = (128f / cannons[index].image.width);
                 // numCannons/2 is integer division, so with 5 cannons slots run -2..2 around the
                 // centre.
-                DrawGun(cannons[y].image, (this.CannonImageWidth * 0.25f * 1.3f * (i - this.numCannons / 2) - xScreenOffset) * scale, (100 * scale), scale * newScale, false, false, 0, 0);
+                DrawGun(cannons[index].image, (this.CannonImageWidth * 0.25f * 1.3f * (i - this.numCannons / 2) - xScreenOffset) * scale, (100 * scale), scale * newScale, false, false, 0, 0);
                 // The invisible button covers the same rectangle as the gun image, making the
                 // picture itself clickable.
-                if (DrawButton(cannons[y].image, (1.3f * (this.CannonImageWidth * 0.25f * (i - this.numCannons / 2)) - xScreenOffset) * scale, 100 * scale, scale * newScale, false, false))
+                if (DrawButton(cannons[index].image, (1.3f * (this.CannonImageWidth * 0.25f * (i - this.numCannons / 2)) - xScreenOffset) * scale, 100 * scale, scale * newScale, false, false))
                 {
-                    selectedCannon = cannons[y];
-                    (this.GetComponent("GameManager") as GameManager).SetGun(y);
+                    selectedCannon = cannons[index];
+                    (this.GetComponent("GameManager") as GameManager).SetGun(index);
                 }
             }
             // Large preview of the current selection sits to the upper right of screen centre.
@@ -244,12 +242,11 @@ public class ShopUI : MonoBehaviour
         GUI.DrawTexture(new Rect(_x, _y, w, h), image);
     }
 
-    public virtual void DrawGun(Texture2D image, float x, float y, float _scale, bool bottom, bool right, float xMin, float xMax)
+    public virtual void DrawGun(Texture2D image, float x, float y, float scale, bool bottom, bool right, float xMin, float xMax)
     {
         pixelRatio = Screen.width / 480.0f * 0.5f;
         if (pixelRatio > 1)
             pixelRatio = 1;
-        float scale = _scale;
         float w = image.width * scale * pixelRatio;
         float h = image.height * scale * pixelRatio;
         float _x = (x * pixelRatio - w / 2 + Screen.width / 2);
