@@ -232,10 +232,9 @@ public class AchievementSystem {
 			if(achievements[i] != null && (achievements[i] as Achievement).onGameOver) { (achievements[i] as Achievement).CheckAchievement(); }
 		}
 	
-		int roundTime;
 		// The submitted leaderboard score is the round time rounded to whole units, not
 		// currentScore.
-		roundTime = Mathf.RoundToInt(currentTime);
+		int roundTime = Mathf.RoundToInt(currentTime);
 
 			
 		if(PreviewLabs.PlayerPrefs.GetInt("OpenFeintEnabled") == 1 && OpenFeintFacade.GetInstance().isUserLoggedIn())
